@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace IxtaTra.Client.Models.Journal;
+
+/// <summary>
+/// The wire name of CheckIn is all lowercase, "checkin".
+/// </summary>
+public enum TemplateType
+{
+    [EnumMember(Value = "suggestion")]
+    Suggestion,
+
+    [EnumMember(Value = "checkin")]
+    CheckIn
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Net.Http;
+using System.Threading.Tasks;
+using IxtaTra.Client;
+using EvneTro.Core.Models;
+using EvneTro.Core.Utilities;
+using EvneTro.Services;
+
+namespace EvneTro.Client;
+
+[ExcludeFromCodeCoverage]
+public class CareApiMobileConnector : ApiConnector
+{
+    private readonly ICareEnvironmentService _careEnvironmentService;
+
+    private readonly MutexTaskFactory<bool> _reauthenticateMutexTaskFactory;
+
+    protected override HttpClient Client { get; }
+
+    protected override string BaseUrl
+    {
+        get
+        {
+            return _careEnvironmentService.CurrentEnvironment switch
+            {
+                CareEnvironment.Local => "http://10.0.2.2:5000/api",
+                CareEnvironment.LocalWebAPI => "http://10.0.2.2:3003",
+                CareEnvironment.Dev => "https://api.dev.care.example",
+                CareEnvironment.Test => "https://api.test.care.example",
+                CareEnvironment.Rch => "https://api.rch.care.example",
+                CareEnvironment.Stage => "https://api.stage.care.example",
+                CareEnvironment.Production => "https://api.care.example",
+                _ => throw new ArgumentOutOfRangeException()
+            };
+        }
+    }
+
+    /// <summary>
+    /// Requests that run longer than 30 seconds are abandoned.
+    /// </summary>
+    protected override TimeSpan Timeout => TimeSpan.FromSeconds(30);
+
+    /// <summary>
+    /// Every caller goes through the same MutexTaskFactory instance held by this connector.
+    /// </summary>
+    protected override Task<bool> AttemptReAuthentication()
+    {
+        return _reauthenticateMutexTaskFactory.RunAsync();
+    }
+}

@@ -1,0 +1,10 @@
+namespace EvneTro.Models.Lesson;
+
+public enum LessonTab
+{
+    ToDo,
+
+    Browse,
+
+    Completed
+}

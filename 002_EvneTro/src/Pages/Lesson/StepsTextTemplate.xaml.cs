@@ -1,0 +1,15 @@
+using Microsoft.Maui.Controls.Xaml;
+
+namespace EvneTro.Pages.Lesson;
+
+[XamlFilePath("Pages/Lesson/Templates/StepsTextTemplate.xaml")]
+public partial class StepsTextTemplate : DataTemplate
+{
+	/// <summary>
+	/// Template for text lesson steps; binds StepModel.Text with clickable links.
+	/// </summary>
+	public StepsTextTemplate()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,15 @@
+using Microsoft.Maui.Controls.Xaml;
+
+namespace EvneTro.Pages.Lesson;
+
+[XamlFilePath("Pages/Lesson/Templates/StepsVideoTemplate.xaml")]
+public partial class StepVideoTemplate : DataTemplate
+{
+    /// <summary>
+    /// Template for video lesson steps; its layout is defined in StepsVideoTemplate.xaml.
+    /// </summary>
+    public StepVideoTemplate()
+    {
+        InitializeComponent();
+    }
+}

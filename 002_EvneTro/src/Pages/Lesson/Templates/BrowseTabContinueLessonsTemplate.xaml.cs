@@ -1,0 +1,25 @@
+using EvneTro.Constants;
+using EvneTro.Controls;
+using EvneTro.Controls.Buttons;
+using EvneTro.Messaging;
+using EvneTro.Messaging.Entries.Lessons;
+using EvneTro.PageModels;
+using EvneTro.ViewModels;
+using DevExpress.Maui.Core;
+using Color = Microsoft.Maui.Graphics.Color;
+using I18n = EvneTro.I18n.Texts;
+
+namespace EvneTro.Pages.Lesson.Templates;
+
+public partial class BrowseTabContinueLessonsTemplate
+{
+    /// <summary>
+    /// Code-behind for the continue-lessons strip template; its XAML collapses the strip when
+    /// Lessons is empty.
+    /// </summary>
+    public BrowseTabContinueLessonsTemplate()
+    {
+        // Loads the XAML layout; without this call the template builds no content.
+        InitializeComponent();
+    }
+}

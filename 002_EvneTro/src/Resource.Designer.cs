@@ -1,0 +1,7 @@
+namespace EvneTro
+{
+    public class Resource : global::_Microsoft.Android.Resource.Designer.ResourceConstant
+    {
+
+    }
+}

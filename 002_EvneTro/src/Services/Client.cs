@@ -1,0 +1,164 @@
+using System.Collections.Concurrent;
+using IxtaTra.Client;
+using IxtaTra.Client.Interfaces;
+using Microsoft.Maui.Networking;
+using Microsoft.Maui.Storage;
+
+namespace EvneTro.Services;
+
+/// <summary>
+/// Keeps the login tokens in an in-memory cache backed by secure storage, so token reads stay
+/// synchronous and never await the platform store.
+/// </summary>
+public class CareTokensService : ITokensService
+{
+    private readonly ISecureStorage _secureStorage;
+    private readonly ConcurrentDictionary<string, string?> _cache;
+
+    public CareTokensService(ISecureStorage secureStorage)
+    {
+        _secureStorage = secureStorage;
+        _cache = new ConcurrentDictionary<string, string?>();
+    }
+
+    /// <summary>
+    /// Loads tokens saved by an earlier session into the cache. A key missing from secure storage
+    /// is simply left out, so the getters return null for it.
+    /// </summary>
+    public async Task InitializeAsync()
+    {
+        var authToken = await _secureStorage.GetAsync("AuthToken");
+        if (authToken is not null)
+        {
+            _cache.TryAdd("AuthToken", authToken);
+        }
+
+        var refreshToken = await _secureStorage.GetAsync("RefreshToken");
+        if (refreshToken is not null)
+        {
+            _cache.TryAdd("RefreshToken", refreshToken);
+        }
+    }
+
+    /// <summary>
+    /// The cache changes before the storage writes begin, so readers see the new tokens even while
+    /// persisting is still in progress.
+    /// </summary>
+    public Task SetTokensAsync(string? authToken, string? refreshToken)
+    {
+        _cache.AddOrUpdate("AuthToken", authToken, (_, _) => authToken);
+        _cache.AddOrUpdate("RefreshToken", refreshToken, (_, _) => refreshToken);
+
+        return Task.WhenAll(
+            _secureStorage.SetAsync("AuthToken", authToken!),
+            _secureStorage.SetAsync("RefreshToken", refreshToken!)
+        );
+    }
+
+    public Task SetAuthTokenAsync(string? authToken)
+    {
+        _cache.AddOrUpdate("AuthToken", authToken, (_, _) => authToken);
+        return _secureStorage.SetAsync("AuthToken", authToken!);
+    }
+
+    public string? GetAuthToken()
+    {
+        _cache.TryGetValue("AuthToken", out var authToken);
+        return authToken;
+    }
+
+    public string? GetRefreshToken()
+    {
+        _cache.TryGetValue("RefreshToken", out var refreshToken);
+        return refreshToken;
+    }
+
+    /// <summary>
+    /// Clears the cache first, so the getters return null at once whatever the storage removals do.
+    /// </summary>
+    public void ClearTokens()
+    {
+        _cache.Clear();
+        _secureStorage.Remove("AuthToken");
+        _secureStorage.Remove("RefreshToken");
+    }
+}
+
+/// <summary>
+/// Exposes a task that completes once internet access is available, and re-arms it whenever access
+/// is lost again.
+/// </summary>
+public class ConnectivityWaiter : IConnectivityWaiter
+{
+    private readonly IConnectivity _connectivity;
+
+    /// <summary>
+    /// Replaced with a fresh source after a loss of access, because a completed source cannot be
+    /// reset. Every read and swap happens under _lock.
+    /// </summary>
+    private TaskCompletionSource<bool> _connected;
+
+    public ConnectivityWaiter(IConnectivity connectivity)
+    {
+        _connectivity = connectivity;
+        _connected = new TaskCompletionSource<bool>();
+
+        // Subscribes before checking the current state, so a change that arrives between the two
+        // steps still completes the source.
+        connectivity.ConnectivityChanged += ConnectivityOnConnectivityChanged;
+
+        lock (_lock)
+        {
+            if (connectivity.NetworkAccess == NetworkAccess.Internet)
+            {
+                _connected.TrySetResult(true);
+            }
+        }
+    }
+
+    private void ConnectivityOnConnectivityChanged(object? sender, ConnectivityChangedEventArgs e)
+    {
+        lock (_lock)
+        {
+            if (e.NetworkAccess == NetworkAccess.Internet)
+            {
+                _connected.TrySetResult(true);
+                return;
+            }
+
+            // Swaps in a new source only if the current one has completed. Repeated offline events
+            // therefore keep sharing a single pending task.
+            if (_connected.Task.IsCompleted)
+            {
+                _connected = new TaskCompletionSource<bool>();
+            }
+        }
+    }
+
+    public Task WaitForInternet(CancellationToken cancellationToken = default)
+    {
+        // When already online, returns at once without taking the lock or touching the source.
+        if (_connectivity.NetworkAccess == NetworkAccess.Internet)
+        {
+            return Task.CompletedTask;
+        }
+
+        lock (_lock)
+        {
+            // Completes on either connectivity or cancellation. Cancellation does not throw;
+            // callers must check the token themselves.
+            return Task.WhenAny(_connected.Task, cancellationToken.AsTask());
+        }
+    }
+
+    private readonly object _lock = new object();
+
+    public IEnumerable<ConnectionProfile> ConnectionProfiles => _connectivity.ConnectionProfiles;
+    public NetworkAccess NetworkAccess => _connectivity.NetworkAccess;
+
+    public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged
+    {
+        add => _connectivity.ConnectivityChanged += value;
+        remove => _connectivity.ConnectivityChanged -= value;
+    }
+}

@@ -1,0 +1,10 @@
+namespace EvneTro.Services
+{
+    public interface IForegroundHostedServiceRunner
+    {
+        /// <summary>
+        /// Starts all registered foreground services.
+        /// </summary>
+        void Start();
+    }
+}

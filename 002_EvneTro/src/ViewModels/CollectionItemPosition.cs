@@ -1,0 +1,10 @@
+using EvneTro.ViewModels.Rcm;
+using DevExpress.Maui.Core;
+using DevExpress.Maui.Editors;
+
+namespace EvneTro.ViewModels;
+
+/// <summary>
+/// Record struct gives value equality on both flags without a heap allocation.
+/// </summary>
+public record struct CollectionItemPosition(bool IsFirst, bool IsLast);

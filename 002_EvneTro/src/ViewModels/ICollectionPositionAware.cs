@@ -1,0 +1,9 @@
+namespace EvneTro.ViewModels;
+
+public interface ICollectionPositionAware
+{
+    /// <summary>
+    /// Set by the owning collection whenever items are added or moved.
+    /// </summary>
+    CollectionItemPosition CollectionPosition { get; set; }
+}
