@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using MongoDB.Bson;
 using System.Text.Json.Serialization;
-using IxtaTra.Client.Models.Serialization;
 using JetBrains.Annotations;
 namespace IxtaTra.Client.Models.Journal;
 
@@ -89,7 +88,7 @@ public record JournalEntry
 /// <param name="Url"></param>
 /// <param name="Type"></param>
 [PublicAPI]
-public sealed record JournalFile(ObjectId Id, string Url, CareFileType? Type);
+public sealed record JournalFile(ObjectId Id, string? Url, CareFileType? Type = null);
 
 /// <summary>
 /// Represents a journal entry with files attached

@@ -1,3 +1,4 @@
+using IxtaTra.Client.Models.Common;
 using IxtaTra.Client.Responses.User;
 
 namespace IxtaTra.Client.Models.User;

@@ -1,0 +1,3 @@
+namespace IxtaTra.Client.Requests.UserProfile;
+
+public readonly record struct VerifyAccountEmailRequest(string Email);

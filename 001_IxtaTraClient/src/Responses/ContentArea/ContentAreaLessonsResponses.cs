@@ -1,0 +1,16 @@
+using System.Diagnostics.CodeAnalysis;
+using IxtaTra.Client.Models.ContentArea;
+
+namespace IxtaTra.Client.Responses.ContentArea;
+
+[ExcludeFromCodeCoverage]
+public sealed class GetContentAreasLessonsResponse
+{
+    public required IReadOnlyList<ContentAreaWithLessons> ContentAreas { get; set; }
+}
+
+[ExcludeFromCodeCoverage]
+public sealed class GetContentAreaLessonsResponse
+{
+    public required IReadOnlyList<ContentAreaLesson> Lessons { get; set; }
+}
