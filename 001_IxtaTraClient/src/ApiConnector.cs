@@ -27,8 +27,8 @@ public abstract class ApiConnector : IApiConnector
     private readonly JsonSerializerOptions _jsonSerializerOptions;
 
     /// <summary>
-    /// Paths are passed as given to the request, so they resolve against whatever base address this
-    /// client holds.
+    /// Paths are passed without their leading '/', so they resolve under this client's base address,
+    /// which must end in '/' to keep a path prefix such as /api.
     /// </summary>
     protected internal abstract HttpClient Client { get; }
 
@@ -244,7 +244,7 @@ public abstract class ApiConnector : IApiConnector
     internal async Task<HttpContent> ExecuteRequestAsync<TRequest>(HttpMethod method, string path, TRequest? content, bool isRetrying = false,
                                                                     CancellationToken? cancellationToken = null)
     {
-        using var request = new HttpRequestMessage(method, path);
+        using var request = new HttpRequestMessage(method, path.TrimStart('/'));
 
         DecorateRequest(content, request);
 
@@ -351,7 +351,7 @@ public abstract class ApiConnector : IApiConnector
         request.Headers.Add("User-Type", "Parent");
         // The refresh-token endpoint is sent the refresh token; every other path is sent the auth
         // token.
-        request.AddHeaderIfNotEmpty("Authorization", request.RequestUri!.AbsolutePath.Contains("/auth/refresh-token")
+        request.AddHeaderIfNotEmpty("Authorization", request.RequestUri!.OriginalString.Contains("auth/refresh-token")
                                                          ? _tokensService.GetRefreshToken()
                                                          : _tokensService.GetAuthToken());
 

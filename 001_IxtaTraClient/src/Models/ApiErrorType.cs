@@ -9,5 +9,11 @@ public enum ApiErrorType
     Timeout,
     Network,
     HttpStatus,
-    Fatal
+    Fatal,
+
+    // Names the app reads for a lost connection; declared after Network so Network stays its name.
+    RequestFailed = Network,
+    UnreachableServer = Network,
+    NoInternet = Network,
+    NoInternetConnection = Network
 }

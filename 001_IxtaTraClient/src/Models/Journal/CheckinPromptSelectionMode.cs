@@ -14,5 +14,8 @@ public enum CheckinPromptSelectionMode
     MultipleSelection,
 
     [EnumMember(Value = "text")]
-    Text
+    Text,
+
+    // A name the app reads; declared last, so the wire keeps "multiple-selection".
+    MultiSelect = MultipleSelection
 }

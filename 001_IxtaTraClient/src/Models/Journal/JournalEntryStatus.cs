@@ -11,5 +11,8 @@ public enum JournalEntryStatus
     Draft,
 
     [EnumMember(Value = "saved")]
-    Saved
+    Saved,
+
+    // A name the app reads; declared last, so the wire keeps "saved".
+    Complete = Saved
 }

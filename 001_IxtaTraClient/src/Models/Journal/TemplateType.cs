@@ -11,5 +11,10 @@ public enum TemplateType
     Suggestion,
 
     [EnumMember(Value = "checkin")]
-    CheckIn
+    CheckIn,
+
+    // Names the app reads; declared last, so the wire keeps the values above.
+    Journal = Suggestion,
+    Chat = CheckIn,
+    Checkin = CheckIn
 }

@@ -23,5 +23,10 @@ public enum NotificationType
     /// Unknown has its own wire value, so it can be sent and received like the other kinds.
     /// </summary>
     [EnumMember(Value = "unknown")]
-    Unknown
+    Unknown,
+
+    // Push payload names the app reads; declared last, so the wire keeps the values above.
+    Journal = NewJournalComment,
+    Lesson = LessonAssigned,
+    ModuleLesson = ModuleAssigned
 }
