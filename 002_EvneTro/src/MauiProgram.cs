@@ -66,5 +66,39 @@ namespace EvneTro;
 [ExcludeFromCodeCoverage]
 public static class MauiProgram
 {
-    
+    public static MauiApp CreateMauiApp()
+    {
+        var builder = MauiApp.CreateBuilder();
+        builder
+            .UseMauiApp<App>()
+            .UseMauiCommunityToolkit()
+            .UseNaluNavigation<App>()
+            .AddObservability()
+            .ConfigureMauiHandlers(HandlersPatcher.ConfigureHandlers)
+            .UseForegroundHostedServices()
+            .ConfigureFonts(fonts =>
+            {
+                fonts.AddFont("Inter-Light.ttf", Typography.FontLight);
+                fonts.AddFont("Inter-Regular.ttf", Typography.FontRegular);
+                fonts.AddFont("Inter-Medium.ttf", Typography.FontMedium);
+                fonts.AddFont("Inter-SemiBold.ttf", Typography.FontSemiBold);
+                fonts.AddFont("Inter-Bold.ttf", Typography.FontBold);
+                fonts.AddFont("Inter-Italic.ttf", Typography.FontItalic);
+                fonts.AddFont("MaterialSymbols-Filled.ttf", Typography.IconFontFilled);
+                fonts.AddFont("MaterialSymbols-Outlined.ttf", Typography.IconFontOutlined);
+            });
+
+        builder.AddCareClient()
+               .AddCareGlobalServices()
+               .AddCareData()
+               .AddCareForegroundHostedServices()
+               .AddCarePopups()
+               .AddCareDomainServices();
+
+#if DEBUG
+        builder.Logging.AddDebug();
+#endif
+
+        return builder.Build();
+    }
 }

@@ -6,6 +6,8 @@ using IxtaTra.Client;
 using EvneTro.Core.Models;
 using EvneTro.Core.Utilities;
 using EvneTro.Services;
+using IxtaTra.Client.Interfaces;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace EvneTro.Client;
 
@@ -16,7 +18,37 @@ public class CareApiMobileConnector : ApiConnector
 
     private readonly MutexTaskFactory<bool> _reauthenticateMutexTaskFactory;
 
-    protected override HttpClient Client { get; }
+    private HttpClient? _client;
+
+    /// <summary>
+    /// The authentication service is resolved on first use, since its client calls back into this
+    /// connector.
+    /// </summary>
+    public CareApiMobileConnector(ICareEnvironmentService careEnvironmentService, ITokensService tokensService,
+        TimeProvider timeProvider, IServiceProvider serviceProvider) : base(timeProvider, tokensService)
+    {
+        _careEnvironmentService = careEnvironmentService;
+        _reauthenticateMutexTaskFactory = new MutexTaskFactory<bool>(() =>
+            serviceProvider.GetRequiredService<IAuthenticationService>().ReauthenticateAsync());
+    }
+
+    /// <summary>
+    /// A new client is made when the environment's address changes; the address ends in '/' so
+    /// relative paths keep its path.
+    /// </summary>
+    protected override HttpClient Client
+    {
+        get
+        {
+            var baseAddress = new Uri(BaseUrl.TrimEnd('/') + "/");
+            if (_client?.BaseAddress != baseAddress)
+            {
+                _client = new HttpClient { BaseAddress = baseAddress };
+            }
+
+            return _client;
+        }
+    }
 
     protected override string BaseUrl
     {
@@ -24,7 +56,7 @@ public class CareApiMobileConnector : ApiConnector
         {
             return _careEnvironmentService.CurrentEnvironment switch
             {
-                CareEnvironment.Local => "http://10.0.2.2:5000/api",
+                CareEnvironment.Local => Environment.GetEnvironmentVariable("EVNETRO_LOCAL_API_URL") ?? "http://10.0.2.2:5000/api",
                 CareEnvironment.LocalWebAPI => "http://10.0.2.2:3003",
                 CareEnvironment.Dev => "https://api.dev.care.example",
                 CareEnvironment.Test => "https://api.test.care.example",

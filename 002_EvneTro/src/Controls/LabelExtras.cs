@@ -23,7 +23,7 @@ public static class LabelExtras
         return (double)bindable.GetValue(LineHeightMultiplierProperty);
     }
 
-    public static void SetLineHeightMultiplier(BindableObject bindable, double value)
+    public static void SetLineHeightMultiplier(this BindableObject bindable, double value)
     {
         bindable.SetValue(LineHeightMultiplierProperty, value);
     }
@@ -35,14 +35,15 @@ public static class LabelExtras
         BindableProperty.CreateAttached(
             "FontFeature",
             typeof(string),
-            typeof(LabelExtras));
+            typeof(LabelExtras),
+            defaultValue: null);
 
     public static string GetFontFeature(BindableObject bindable)
     {
         return (string)bindable.GetValue(FontFeatureProperty);
     }
 
-    public static void SetFontFeature(BindableObject bindable, string value)
+    public static void SetFontFeature(this BindableObject bindable, string value)
     {
         bindable.SetValue(FontFeatureProperty, value);
     }

@@ -22,6 +22,11 @@ public partial class MainContentPage : global::Microsoft.Maui.Controls.ContentPa
 	{
 		InitializeComponent();
 	}
+
+	public MainContentPage(object bindingContext) : this()
+	{
+		BindingContext = bindingContext;
+	}
 	#region IDisposable
 	protected virtual void Dispose(bool disposing)
 	{

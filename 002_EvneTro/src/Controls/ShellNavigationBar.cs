@@ -76,7 +76,7 @@ public sealed class ShellNavigationBar : Grid, IDisposable
     private void CreateMenu(ShellItem shellItem)
     {
         // Requires the shell item's parent to already have a handler; otherwise this throws.
-        var navigationService = shellItem.Parent!.Handler!.GetRequiredService<INavigationService>();
+        var navigationService = Microsoft.Maui.CrElementHandlerExtensions.GetRequiredService<INavigationService>(shellItem.Parent!.Handler!);
         // Distinct keeps a content that appears in several sections from producing two tabs.
         var shellContents = shellItem.Items.SelectMany(section => section.Items).Distinct().ToList();
         var columnDefinitions = new ColumnDefinitionCollection();
@@ -141,7 +141,7 @@ public sealed class ShellNavigationBar : Grid, IDisposable
 
             // Column index increments per content, matching the column definitions added above in
             // the same order.
-            Add(menuItemButton, columnIndex++);
+            this.Add(menuItemButton, columnIndex++);
         }
 
         ColumnDefinitions = columnDefinitions;

@@ -102,14 +102,14 @@ public class TypographyAttribute : Attribute, ITypography
     /// Defaults give regular weight at size 14 with line height 1.43, e.g. about 20 units per line.
     /// </summary>
     public TypographyAttribute(string fontFamily = Typography.FontRegular, double fontSize = 14,
-        double lineHeightMultiplier = 1.43, bool scalingEnabled = true,
-        string? fontFeature = null)
+        double lineHeight = 1.43, bool scalingEnabled = true,
+        string? fontFeatures = null)
     {
         FontFamily = fontFamily;
         FontSize = fontSize;
-        LineHeightMultiplier = lineHeightMultiplier;
+        LineHeightMultiplier = lineHeight;
         AutoScalingEnabled = scalingEnabled;
-        FontFeature = fontFeature;
+        FontFeature = fontFeatures;
     }
 
     public string FontFamily { get; }

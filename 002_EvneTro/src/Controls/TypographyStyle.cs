@@ -158,6 +158,12 @@ namespace EvneTro.Controls
         [Typography(fontFamily: "InterSemiBold", fontSize: 12, lineHeight: 1.33)]
         OverlineSemiBold,
 
+        [Typography(fontFamily: "InterRegular", fontSize: 12, lineHeight: 1.33)]
+        TextRegular12,
+
+        [Typography(fontFamily: "InterSemiBold", fontSize: 12, lineHeight: 1.33)]
+        TextSemiBold12,
+
         #endregion Overline
 
         #region InputText Element

@@ -9,6 +9,7 @@ namespace EvneTro.Messages
         /// Foreground is 0, so a default-initialized ApplicationState reads as Foreground.
         /// </summary>
         Foreground,
-        Background
+        Background,
+        FromBackgroundToForeground = Foreground
     }
 }

@@ -155,13 +155,14 @@ public sealed partial class LessonPageModel
             // module percentage is returned.
             _messenger.Send(new LessonProgressMessage(new LessonProgress(Lesson.ParentId.Value, ObjectId.Empty,
                 progress.ModuleCompletionPercentage.GetValueOrDefault(), !_hasBeenCompletedOnce, Lesson.RepertoireId,
-                progress.UpdateDate)));
+                progress.UpdateDate)), default(LessonProgressMessageUnit));
             _messenger.Send(new LessonModuleProgressMessage(new LessonModuleProgress(Lesson.Id, currentStepId,
-                isLessonCompleted)));
+                isLessonCompleted)), default(LessonModuleProgressMessageUnit));
         }
 
         _messenger.Send(new LessonProgressMessage(new LessonProgress(Lesson.Id, currentStepId,
-            progress.CompletionPercentage, !_hasBeenCompletedOnce, Lesson.RepertoireId, progress.UpdateDate)));
+            progress.CompletionPercentage, !_hasBeenCompletedOnce, Lesson.RepertoireId, progress.UpdateDate)),
+            default(LessonProgressMessageUnit));
     }
 
     private void TryCompleteLessonActivity(LessonActivityStatus status)

@@ -88,7 +88,7 @@ public sealed partial class LessonsPageModel :
 
         // Registered under the LessonProgressMessageUnit token, so only progress messages sent on
         // that channel reach Receive. Dispose removes the registration.
-        _messenger.Register<LessonProgressMessage, LessonProgressMessageUnit>(this);
+        _messenger.Register<LessonProgressMessage, LessonProgressMessageUnit>(this, default);
     }
 
     [RelayCommand(CanExecute = nameof(IsNotPendingLessonAssignment))]

@@ -7,7 +7,7 @@ using Nalu;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
-namespace EvneTro.PageModels;
+namespace EvneTro.PageModels.Journal;
 
 public sealed partial class MediaGalleryPageModel
     : ObservableObject,

@@ -1,5 +1,3 @@
-using IxtaTra.Client.Models.Procedures;
-using IxtaTra.Client.Utils;
 using EvneTro.Services;
 using MongoDB.Bson;
 using Sentry;

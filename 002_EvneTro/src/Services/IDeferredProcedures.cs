@@ -12,6 +12,6 @@ public interface IDeferredProcedures
     /// <summary>
     /// Accepts any number of triggers in one call; an empty call queues nothing.
     /// </summary>
-    Task EnqueueAsync(params
+    Task<IReadOnlyList<string>> EnqueueAsync(params
         InvocationTrigger[] triggers);
 }

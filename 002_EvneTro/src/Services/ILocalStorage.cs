@@ -1,4 +1,3 @@
-using Cr;
 
 namespace EvneTro.Services
 {

@@ -31,7 +31,7 @@ public sealed class JournalDeferredProcedures(IJournalClient client, IJournalSta
             return invocation.Success();
         }
         catch (Exception ex)
-            when (ex is CareAPI.Client.Exceptions.ApiException apiException && apiException.StatusCode == HttpStatusCode.NotFound)
+            when (ex is IxtaTra.Client.Exceptions.ApiException apiException && apiException.StatusCode == HttpStatusCode.NotFound)
         {
             // A 404 means the server no longer knows this entry. Retrying cannot succeed, so the
             // queued call is abandoned instead of rescheduled.
@@ -61,7 +61,7 @@ public sealed class JournalDeferredProcedures(IJournalClient client, IJournalSta
             return invocation.Success();
         }
         catch (Exception ex)
-            when (ex is CareAPI.Client.Exceptions.ApiException apiException && apiException.StatusCode == HttpStatusCode.NotFound)
+            when (ex is IxtaTra.Client.Exceptions.ApiException apiException && apiException.StatusCode == HttpStatusCode.NotFound)
         {
             return invocation.Failure().Abandon();
         }
@@ -87,7 +87,7 @@ public sealed class JournalDeferredProcedures(IJournalClient client, IJournalSta
             return invocation.Success();
         }
         catch (Exception ex)
-            when (ex is CareAPI.Client.Exceptions.ApiException apiException && apiException.StatusCode == HttpStatusCode.NotFound)
+            when (ex is IxtaTra.Client.Exceptions.ApiException apiException && apiException.StatusCode == HttpStatusCode.NotFound)
         {
             return invocation.Failure().Abandon();
         }

@@ -21,7 +21,7 @@ public sealed class LessonDeferredProcedures(ILessonActivityClient client) : IDe
             await _client.CreateLessonActivity(args, CancellationToken.None);
             return invocation.Success();
         }
-        catch (Exception ex) when (ex is CareAPI.Client.Exceptions.ApiException apiException
+        catch (Exception ex) when (ex is IxtaTra.Client.Exceptions.ApiException apiException
                 && apiException.StatusCode == HttpStatusCode.NotFound)
         {
             // A 404 ends the retries: the activity is dropped rather than requeued.

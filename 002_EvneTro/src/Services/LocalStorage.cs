@@ -30,6 +30,8 @@ public class LocalStorage : ILocalStorage
         },
     };
 
+    internal static JsonSerializerOptions JsonSerializerOptions => _jsonSerializerOptions;
+
     private readonly SqliteConnection _connection;
     /// <summary>
     /// Serializes writes so the in-memory dictionary and the table are changed together; reads go

@@ -1,6 +1,3 @@
-using EvneTro.ViewModels.Rcm;
-using DevExpress.Maui.Core;
-using DevExpress.Maui.Editors;
 
 namespace EvneTro.ViewModels;
 

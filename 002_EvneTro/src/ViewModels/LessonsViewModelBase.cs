@@ -43,12 +43,27 @@ public abstract partial class LessonsViewModelBase
         }
         else
         {
-            // Absolute navigation to the lesson shell content, passing the lesson id as the intent
-            // the page reads.
+            // The lesson page is pushed with the intent it reads, resuming at the saved step.
             await _navigationService.GoToAsync(
-                Navigation.Absolute().ShellContent<LessonPageModel>().WithIntent(viewModel.Id)
+                Navigation.Relative().Push<LessonPageModel>().WithIntent(new LessonIntent(viewModel.Id, viewModel.CurrentStepId,
+                    viewModel.FirstCompletedDate is not null))
             );
         }
+    }
+
+    /// <summary>
+    /// True when the user accepts; performGoBack then runs.
+    /// </summary>
+    protected static async Task<bool> ShellAlertAsync(string title, string message, string accept, string cancel,
+        Func<Task> performGoBack)
+    {
+        var accepted = await Shell.Current.DisplayAlertAsync(title, message, accept, cancel);
+        if (accepted)
+        {
+            await performGoBack();
+        }
+
+        return accepted;
     }
 
     /// <summary>

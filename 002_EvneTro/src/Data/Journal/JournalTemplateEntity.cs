@@ -34,6 +34,27 @@ public class JournalTemplateEntityConfiguration : IEntityTypeConfiguration<Journ
     }
 }
 
+public class JournalTemplateEntity
+{
+    public ObjectId Id { get; set; }
+    public DateTime CreatedAt { get; set; }
+    public DateTime UpdatedAt { get; set; }
+    public DateTime? DeletedAt { get; set; }
+    public DateTime? ArchivedAt { get; set; }
+    public TemplateType Type { get; set; }
+    public string? Title { get; set; }
+    public string? Description { get; set; }
+    public TemplateContentCategory? Category { get; set; }
+    public List<CheckinPromptEntity> CheckinPrompts { get; set; } = [];
+}
+
+public class CheckinPromptEntity
+{
+    public CheckinPromptSelectionMode SelectionMode { get; set; }
+    public required string Prompt { get; set; }
+    public List<string> Options { get; set; } = [];
+}
+
 #region Check-in Feedback Entities
 
 public class PromptResponseEntity

@@ -2,7 +2,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace EvneTro.Pages.Lesson;
 
-[XamlFilePath("Pages/Lesson/Templates/StepsTextTemplate.xaml")]
 public partial class StepsTextTemplate : DataTemplate
 {
 	/// <summary>

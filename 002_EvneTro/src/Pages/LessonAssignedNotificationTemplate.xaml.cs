@@ -1,0 +1,9 @@
+namespace EvneTro.Pages;
+
+public partial class LessonAssignedNotificationTemplate : DataTemplate
+{
+    public LessonAssignedNotificationTemplate()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvneTro.Pages;
+
+public partial class ModuleAssignedNotificationTemplate : DataTemplate
+{
+    public ModuleAssignedNotificationTemplate()
+    {
+        InitializeComponent();
+    }
+}

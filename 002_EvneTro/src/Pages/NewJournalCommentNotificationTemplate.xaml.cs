@@ -1,0 +1,9 @@
+namespace EvneTro.Pages;
+
+public partial class NewJournalCommentNotificationTemplate : DataTemplate
+{
+    public NewJournalCommentNotificationTemplate()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,3 @@
+namespace EvneTro.Services;
+
+public sealed class DeviceRegistrationException(string message) : Exception(message);

@@ -1,0 +1,43 @@
+using System.Net;
+using IxtaTra.Client.Clients;
+using IxtaTra.Client.Exceptions;
+using MongoDB.Bson;
+
+namespace EvneTro.Services;
+
+/// <summary>
+/// Marks one notification read, or unread again when Read is false.
+/// </summary>
+[DeferredInvocationType("MarkNotification")]
+public record MarkNotificationInvocation(ObjectId NotificationId, bool Read);
+
+/// <summary>
+/// Replays queued read/unread marks with the same outcome rules as the journal procedures.
+/// </summary>
+public sealed class NotificationsDeferredProcedures(INotificationClient client) : IDeferredProcedure<MarkNotificationInvocation>
+{
+    public async Task<IDeferredInvocationResult> InvokeAsync(DeferredInvocation<MarkNotificationInvocation> invocation, CancellationToken cancellationToken = default)
+    {
+        try
+        {
+            var (notificationId, read) = invocation.Invocation;
+            if (read)
+            {
+                await client.MarkReadAsync(notificationId, CancellationToken.None);
+            }
+            else
+            {
+                await client.MarkUnreadAsync(notificationId, CancellationToken.None);
+            }
+            return invocation.Success();
+        }
+        catch (ApiException apiException) when (apiException.StatusCode == HttpStatusCode.NotFound)
+        {
+            return invocation.Failure().Abandon();
+        }
+        catch (Exception ex)
+        {
+            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(5), 2.0).WithMaxRetries(50, invocation);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using IxtaTra.Client.Requests;
+
+namespace EvneTro.Services;
+
+[DeferredInvocationType("RegisterUserDevice")]
+public record RegisterUserDeviceInvocation : RegisterUserDeviceRequest;

@@ -1,0 +1,6 @@
+namespace EvneTro.ViewModels;
+
+/// <summary>
+/// Marks the view models that list lessons.
+/// </summary>
+public interface ILessonsViewModel;
