@@ -4,8 +4,6 @@ using AutoMapper.Configuration.Annotations;
 using IxtaTra.Client.Models.Journal;
 using EvneTro.Data.Files;
 using EvneTro.Data.Journal;
-using EvneTro.Data.Profile;
-using EvneTro.Data.Social;
 using EvneTro.ViewModels;
 using MongoDB.Bson;
 

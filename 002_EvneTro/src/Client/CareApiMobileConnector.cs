@@ -56,7 +56,7 @@ public class CareApiMobileConnector : ApiConnector
         {
             return _careEnvironmentService.CurrentEnvironment switch
             {
-                CareEnvironment.Local => Environment.GetEnvironmentVariable("EVNETRO_LOCAL_API_URL") ?? "http://10.0.2.2:5000/api",
+                CareEnvironment.Local => Environment.GetEnvironmentVariable("CARE_API_URL") ?? "http://10.0.2.2:5000/api",
                 CareEnvironment.LocalWebAPI => "http://10.0.2.2:3003",
                 CareEnvironment.Dev => "https://api.dev.care.example",
                 CareEnvironment.Test => "https://api.test.care.example",

@@ -20,7 +20,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Maui.Dispatching;
-using Bramenex.Mobile.Clinical.Services;
+using Cr.Mobile.Clinical.Services;
 
 namespace EvneTro.PageModels;
 

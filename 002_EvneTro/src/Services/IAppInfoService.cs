@@ -1,4 +1,5 @@
 using IxtaTra.Client.Responses;
+using AppInfo = IxtaTra.Client.Responses.AppInfo;
 
 namespace EvneTro.Services
 {

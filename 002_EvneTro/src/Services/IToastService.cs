@@ -7,7 +7,7 @@ namespace EvneTro.Services
         /// <summary>
         /// duration null uses the service's default display time.
         /// </summary>
-        void Show(string message, TimeSpan? duration = null, ToastAction? toastAction = null, string glyph = "\uE131");
+        void Show(string message, TimeSpan? duration = null, ToastAction? toastAction = null, string icon = "\uE131");
 
         void SetIsVisible(bool isVisible);
     }

@@ -172,7 +172,7 @@ public sealed class LessonService : ILessonService
     /// Returns null on any failure, otherwise the id of the new self assignment and the copied
     /// lesson's root content id.
     /// </summary>
-    public async Task<(ObjectId LessonId, ObjectId? RootContentId)?> SelfAssignLessonAsync(
+    public async Task<(ObjectId AssignmentId, ObjectId? ContentId)?> SelfAssignLessonAsync(
         ObjectId lessonId,
         CancellationToken cancellationToken = default
     )

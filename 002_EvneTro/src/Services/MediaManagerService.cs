@@ -68,7 +68,7 @@ public class MediaManagerService(
             // One toast for the whole batch, however many files were dropped.
             if (mediaExceededLimitFound)
             {
-                _toastService.Show(Texts.FileExceededLimit, infoStyle: _errorToastInfoStyle);
+                _toastService.Show(Texts.FileExceededLimit, icon: _errorToastInfoStyle);
             }
 
             return mediaCollection;
@@ -76,7 +76,7 @@ public class MediaManagerService(
         catch (Exception ex)
         {
             _sentryHub.CaptureException(ex);
-            _toastService.Show(Texts.GenericErrorMessage, infoStyle: _errorToastInfoStyle);
+            _toastService.Show(Texts.GenericErrorMessage, icon: _errorToastInfoStyle);
             return [];
         }
     }
@@ -93,7 +93,7 @@ public class MediaManagerService(
                 // null is returned.
                 if (GetFileSize(capturedMedia.AssetIdentifier) > _fileSizeLimitInMb)
                 {
-                    _toastService.Show(Texts.FileExceededLimit, infoStyle: _errorToastInfoStyle);
+                    _toastService.Show(Texts.FileExceededLimit, icon: _errorToastInfoStyle);
                     return null;
                 }
                 return capturedMedia;
@@ -103,7 +103,7 @@ public class MediaManagerService(
         catch (Exception ex)
         {
             _sentryHub.CaptureException(ex);
-            _toastService.Show(Texts.GenericErrorMessage, infoStyle: _errorToastInfoStyle);
+            _toastService.Show(Texts.GenericErrorMessage, icon: _errorToastInfoStyle);
             return null;
         }
     }
@@ -244,7 +244,7 @@ public class MediaManagerService(
     {
         // Removal is queued as a cancellation of the upload with the same ID; the record is not
         // deleted here.
-        var invocation = new UploadFileInvocation(id, IsCancellation: true);
+        var invocation = new UploadFileInvocation(id, Cancel: true);
         var description = string.Format(Texts.UploadFileInvocationUserDescriptionFormat, containerTitle);
         _ = await _deferredProcedures.EnqueueAsync(
             [new InvocationTrigger(invocation, description, GetUploadInvocationId(id), null, null)]

@@ -120,7 +120,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
             });
             SecureStorage.Default.Remove("user_id");
             // This is not awaited, so the alert may appear before logout finishes.
-            _authState.LogoutUserAsync();
+            (_authState as IAuthenticationService)?.Logout();
             MainThread.BeginInvokeOnMainThread(() =>
                 MessageBox.Default.ShowMessage(Texts.SecurityErrorAlertMessage, Texts.AppName));
             return;
@@ -161,7 +161,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
             var pendingInvocationIds =
                 _deferredProcedures.PendingInvocations.Select(i => i.InvocationId).ToArray();
 
-            var lastSyncDate = _localStorage.Get<DateTime?>("JournalSyncDate");
+            var lastSyncDate = _localStorage.Get<DateTime?>("JournalSyncDate", null);
             // The sync time is taken before the fetch, so changes the server records while the
             // request is running are fetched again next time.
             var syncAt = _timeProvider.GetUtcNow().DateTime;
@@ -567,7 +567,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
                     .GroupBy(n => n.JournalEntry.Id)
                     .Select(g => (Id: g.Key, DateTime: g.Max(n => n.CreatedAt)))
                     .ToHashSet())
-            .DistinctUntilChanged(new HashSetEqualityComparer<(ObjectId, DateTime)>())
+            .DistinctUntilChanged(new HashSetEqualityComparer<(ObjectId Id, DateTime DateTime)>())
             .Select(h => h.ToDictionary(n => n.Id));
 
         // Soft-deleted entries are hidden here and the rest are ordered newest UpdatedAt first.

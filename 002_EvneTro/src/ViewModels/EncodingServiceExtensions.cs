@@ -46,7 +46,7 @@ public static class EncodingServiceExtensions
         {
             mediaViewModel.HasFatalError = true;
             sentryHub.CaptureException(exception);
-            toastService.Show(I18n.Texts.GenericErrorMessage, symbol: "\uE131");
+            toastService.Show(I18n.Texts.GenericErrorMessage, icon: "\uE131");
             return EncodingResult.Failed;
         }
         finally

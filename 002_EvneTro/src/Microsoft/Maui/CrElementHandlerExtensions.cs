@@ -4,13 +4,6 @@ namespace Microsoft.Maui;
 
 public static class CrElementHandlerExtensions
 {
-  public static System.IServiceProvider GetServiceProvider(this IElementHandler handler)
-  {
-    // A handler not yet connected to a host has no context, which gives the first error.
-    return (handler.MauiContext ?? throw new System.InvalidOperationException("Unable to find the context. The MauiContext property should have been set by the host.")).Services
-           ?? throw new System.InvalidOperationException("Unable to find the service provider. The MauiContext property should have been set by the host.");
-  }
-
   /// <summary>
   /// These overloads return default when the service is absent; the cast throws if the type differs
   /// from T.

@@ -13,5 +13,9 @@ public enum UpdateUserInfoResult
 
     UsedPhoneNumber,
 
-    InvalidPhoneNumber
+    InvalidPhoneNumber,
+
+    InvalidRequest = InvalidPhoneNumber,
+
+    UserNotFound = UsedPhoneNumber
 }

@@ -214,7 +214,7 @@ public sealed partial class JournalEntryPageModel : ObservableObject, ILeavingGu
         {
 
             _sentryHub.AddBreadcrumb("PickMedia", "debug");
-            var result = await _mediaManagerService.PickMediaAsync(copyData: true, typeFilter: MediaTypeFilter.Image | MediaTypeFilter.Video);
+            var result = await _mediaManagerService.PickMediaAsync(allowMultiple: true, typesFilter: MediaTypeFilter.Image | MediaTypeFilter.Video);
 
             if (result.Count > 0)
             {

@@ -170,7 +170,7 @@ public sealed partial class EditProfilePageModel : ObservableObject, ILeavingGua
 
         var images = await _mediaManagerService.PickMediaAsync(
             allowMultiple: false,
-            mediaType: MediaTypeFilter.Image
+            typesFilter: MediaTypeFilter.Image
         );
 
         var image = images.FirstOrDefault();

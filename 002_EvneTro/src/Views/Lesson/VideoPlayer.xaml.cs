@@ -31,7 +31,7 @@ public sealed partial class VideoPlayer
 
         ToastService.BuildToast(Texts.UnableToPlayVideoFile,
                     TimeSpan.FromSeconds(1),
-                    actionIcon: "\uE131")
+                    icon: "\uE131")
                 .Show();
 
         VideoErrorIcon.IsVisible = true;

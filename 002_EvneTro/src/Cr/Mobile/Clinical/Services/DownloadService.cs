@@ -1,7 +1,9 @@
 using System.Diagnostics;
 using AutoMapper;
-using IxtaTra.Client;
+using IxtaTra.Client.Clients;
+using IxtaTra.Client.Requests.Journal;
 using EvneTro.Data;
+using EvneTro.Data.Journal;
 using EvneTro.Extensions;
 using EvneTro.Services;
 using Microsoft.EntityFrameworkCore;
@@ -11,7 +13,7 @@ namespace Cr.Mobile.Clinical.Services;
 
 public class DownloadService(
     IUnitOfWorkFactory<CareDbContext> unitOfWorkFactory,
-    IJournalService journalService,
+    IJournalClient journalClient,
     ILocalStorage localStorage,
     TimeProvider timeProvider,
     IHub sentryHub,
@@ -31,17 +33,15 @@ public class DownloadService(
         try
         {
             var stopwatch = Stopwatch.StartNew();
-            var lastUpdatedTime = (await localStorage.GetLastUpdatedTime(cancellationToken)) ?? DateTime.MinValue;
-            var downloadStarted = timeProvider.GetUtcNow().DateTime;
 
-            var templates = await journalService.FetchNewOrUpdatedJournalTemplatesAsync(lastUpdatedTime, cancellationToken);
+            var templates = (await journalClient.GetJournalTemplatesAsync(cancellationToken)).JournalTemplates;
 
             await using var uow = unitOfWorkFactory.Create();
 
-            var entityModels = mapper.Map<IEnumerable<Data.Model.JournalTemplate>>(templates).ToArray();
+            var entityModels = mapper.Map<IEnumerable<JournalTemplateEntity>>(templates).ToArray();
             foreach (var model in entityModels)
             {
-                var existing = await uow.Database.FindAsync<Data.Model.JournalTemplate>([model.Id], cancellationToken);
+                var existing = await uow.Database.FindAsync<JournalTemplateEntity>([model.Id], cancellationToken);
                 if (existing == null)
                 {
                     uow.Database.Attach(model);
@@ -54,13 +54,17 @@ public class DownloadService(
 
             var updated = await uow.Database.SaveChangesAsync(cancellationToken);
 
-            await localStorage.SetLastUpdatedTime(downloadStarted, cancellationToken);
-
-            sentryHub.Logger().LogInformation(
+            sentryHub.Logger.LogInfo(
                 "Updated {numTemplates} JournalTemplates in {elapsedMs}ms",
                 updated, stopwatch.ElapsedMilliseconds);
 
             return true;
+        }
+        catch (Exception ex)
+        {
+            // A failed download is reported and retried at the next login.
+            sentryHub.CaptureException(ex);
+            return false;
         }
         finally
         {
@@ -79,24 +83,18 @@ public class DownloadService(
         try
         {
             var stopwatch = Stopwatch.StartNew();
-            var lastUpdatedTime = (await localStorage.GetLastUpdatedTime(cancellationToken)) ?? DateTime.MinValue;
+            var lastUpdatedTime = await localStorage.GetLastUpdatedTime(cancellationToken);
             var downloadStarted = timeProvider.GetUtcNow().DateTime;
 
-            var entries = await journalService.FetchNewOrUpdatedJournalEntriesAsync(lastUpdatedTime, cancellationToken);
+            var entries = (await journalClient.GetJournalEntriesByOwnerIdAsync(
+                new JournalEntryGetRequest { UpdatedAtAfter = lastUpdatedTime }, cancellationToken)).JournalEntries;
 
             await using var uow = unitOfWorkFactory.Create();
 
-            var entityModels = mapper.Map<IEnumerable<Data.Model.JournalEntry>>(entries.ToArray()).ToArray();
+            var entityModels = mapper.Map<IEnumerable<JournalEntryEntity>>(entries).ToArray();
             foreach (var model in entityModels)
             {
-                // For some reason, the daily stats are sometimes null. Ideally these should be coming back with a server
-                // generated status so that we don't need to keep making this adjustment here.
-                if (model.DeletedAt == null && (model.DailyStats == null || model.DailyStats.Count == 0))
-                {
-                    model.DailyStats = [new Data.Model.JournalTaskStats { IsMissing = true }];
-                }
-
-                var existing = await uow.Database.FindAsync<Data.Model.JournalEntry>([model.Id], cancellationToken);
+                var existing = await uow.Database.FindAsync<JournalEntryEntity>([model.Id], cancellationToken);
                 if (existing == null)
                 {
                     uow.Database.Attach(model);
@@ -105,38 +103,28 @@ public class DownloadService(
 
                 uow.Database.Entry(existing).CurrentValues.SetValues(model);
                 uow.Database.Entry(existing).State = EntityState.Modified;
-
-                UpdateOwnedValue(uow.Database, existing.DailyStats, model.DailyStats);
-                UpdateOwnedValue(uow.Database, existing.Prompt, model.Prompt);
-                UpdateOwnedValue(uow.Database, existing.PromptResponse, model.PromptResponse);
-                UpdateOwnedValue(uow.Database, existing.Response, model.Response);
             }
 
             var updatedCount = await uow.Database.SaveChangesAsync(cancellationToken);
 
             await localStorage.SetLastUpdatedTime(downloadStarted, cancellationToken);
 
-            sentryHub.Logger().LogInformation(
+            sentryHub.Logger.LogInfo(
                 "Updated {numEntries} JournalEntries in {elapsedMs}ms",
                 updatedCount, stopwatch.ElapsedMilliseconds);
 
             return true;
         }
+        catch (Exception ex)
+        {
+            // A failed download is reported and retried at the next login.
+            sentryHub.CaptureException(ex);
+            return false;
+        }
         finally
         {
             _lock.Release();
         }
-    }
-
-    private static void UpdateOwnedValue<T>(CareDbContext context, T? entity, T? updated) where T : class
-    {
-        if (entity is null || updated is null)
-        {
-            return;
-        }
-
-        context.Entry(entity).CurrentValues.SetValues(updated);
-        context.Entry(entity).State = EntityState.Modified;
     }
 
     public void Dispose()

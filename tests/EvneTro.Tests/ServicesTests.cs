@@ -1,0 +1,118 @@
+using System.ComponentModel;
+using CareApi;
+using EvneTro.Client;
+using EvneTro.Core.Models;
+using EvneTro.Core.Utilities;
+using EvneTro.Models;
+using EvneTro.Services;
+using IxtaTra.Client;
+using IxtaTra.Client.Clients;
+using IxtaTra.Client.Interfaces;
+using IxtaTra.Client.Requests;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Storage;
+using Sentry;
+using Sentry.Extensibility;
+
+namespace EvneTro.Tests;
+
+/// <summary>
+/// The app's connector and authentication service against the care API stand-in on 127.0.0.1,
+/// reached through the Local environment's setting.
+/// </summary>
+public sealed class ServicesTests : IAsyncLifetime
+{
+    private WebApplication _server = null!;
+    private ServiceProvider _services = null!;
+
+    public async Task InitializeAsync()
+    {
+        _server = CareApiServer.Create(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning"]);
+        await _server.StartAsync();
+        Environment.SetEnvironmentVariable("CARE_API_URL", _server.Urls.First());
+        _services = new ServiceCollection()
+            .AddSingleton<ICareEnvironmentService, LocalEnvironment>()
+            .AddSingleton<ISecureStorage, MemorySecureStorage>()
+            .AddSingleton<ITokensService, CareTokensService>()
+            .AddSingleton(TimeProvider.System)
+            .AddSingleton<IHub>(HubAdapter.Instance)
+            .AddSingleton<IApiConnector, CareApiMobileConnector>()
+            .AddSingleton<IAuthClient, AuthClient>()
+            .AddSingleton<IUserClient, UserClient>()
+            .AddSingleton<IAuthenticationService, AuthenticationService>()
+            .BuildServiceProvider();
+    }
+
+    public async Task DisposeAsync()
+    {
+        Environment.SetEnvironmentVariable("CARE_API_URL", null);
+        await _services.DisposeAsync();
+        await _server.DisposeAsync();
+    }
+
+    private IAuthenticationService Auth => _services.GetRequiredService<IAuthenticationService>();
+
+    private ITokensService Tokens => _services.GetRequiredService<ITokensService>();
+
+    [Theory]
+    [InlineData("alex", "Parent123", LoginResult.Success, false)]
+    [InlineData("casey.m", "Onboard123", LoginResult.Success, true)]
+    [InlineData("alex", "wrong", LoginResult.WrongCredentials, true)]
+    [InlineData("dr.hale", "Staff1234", LoginResult.NotParentEmail, true)]
+    [InlineData("nobody", "Parent123", LoginResult.InvalidUser, true)]
+    public async Task LoginMapsTheServersErrorNamesAndDecidesOnboarding(string username, string password, LoginResult expected, bool onboard)
+    {
+        var result = await Auth.LoginAsync(new LoginRequest(username, password));
+
+        Assert.Equal(expected, result);
+        Assert.Equal(expected == LoginResult.Success, Tokens.GetAuthToken() is not null);
+        Assert.Equal(onboard, Auth.ShouldUserBeOnboarded());
+    }
+
+    [Fact]
+    public async Task RejectedAccessTokenIsRenewedWithTheRefreshTokenAndTheCallRetried()
+    {
+        await Auth.LoginAsync(new LoginRequest("alex", "Parent123"));
+        await Tokens.SetAuthTokenAsync("expired");
+
+        var user = await _services.GetRequiredService<IAuthClient>().GetUserInfoAsync();
+
+        Assert.Equal("alex", user.Username);
+        Assert.NotEqual("expired", Tokens.GetAuthToken());
+    }
+
+    [Fact]
+    public async Task MutexTaskFactoryRunsOnceForConcurrentCallersAndAgainAfterwards()
+    {
+        var runs = 0;
+        var gate = new TaskCompletionSource<int>();
+        var factory = new MutexTaskFactory<int>(() =>
+        {
+            runs++;
+            return gate.Task;
+        });
+
+        var first = factory.RunAsync();
+        var second = factory.RunAsync();
+        gate.SetResult(1);
+        gate = new TaskCompletionSource<int>();
+        gate.SetResult(2);
+
+        Assert.Same(first, second);
+        Assert.Equal(1, await second);
+        Assert.Equal(2, await factory.RunAsync());
+        Assert.Equal(2, runs);
+    }
+
+    private sealed class LocalEnvironment : ICareEnvironmentService
+    {
+        public event PropertyChangedEventHandler? PropertyChanged;
+
+        public CareEnvironment CurrentEnvironment => CareEnvironment.Local;
+
+        public void SetEnvironment(CareEnvironment environment) => throw new NotSupportedException();
+
+        public void SetDefaultEnvironment() => throw new NotSupportedException();
+    }
+}
