@@ -1,7 +1,5 @@
-using EvneTro.Controls.TabBar;
 using EvneTro.PageModels;
 using EvneTro.Pages;
-using EvneTro.Pages.FamilyCare;
 using EvneTro.Pages.Journal;
 using EvneTro.Pages.Lesson;
 using EvneTro.Pages.UserProfile;

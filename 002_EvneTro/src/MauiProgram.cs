@@ -19,7 +19,6 @@ using DevExpress.Maui.Gauges;
 using Microsoft.Extensions.Logging;
 using Sentry.Maui;
 using Microsoft.Maui.Hosting;
-using Newtonsoft.Json;
 using Sentry;
 using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Alerts;

@@ -1,8 +1,11 @@
 using System.ComponentModel;
 using CareApi;
+using Cr.Mobile.Clinical.Services;
 using EvneTro.Client;
 using EvneTro.Core.Models;
 using EvneTro.Core.Utilities;
+using EvneTro.Data;
+using EvneTro.Data.Journal;
 using EvneTro.Models;
 using EvneTro.Services;
 using IxtaTra.Client;
@@ -18,10 +21,10 @@ using Sentry.Extensibility;
 namespace EvneTro.Tests;
 
 /// <summary>
-/// The app's connector and authentication service against the care API stand-in on 127.0.0.1,
-/// reached through the Local environment's setting.
+/// The app's connector, authentication and download services against the care API stand-in on
+/// 127.0.0.1, reached through the Local environment's setting.
 /// </summary>
-public sealed class ServicesTests : IAsyncLifetime
+public sealed class ServicesTests : DataFolder, IAsyncLifetime
 {
     private WebApplication _server = null!;
     private ServiceProvider _services = null!;
@@ -41,6 +44,11 @@ public sealed class ServicesTests : IAsyncLifetime
             .AddSingleton<IAuthClient, AuthClient>()
             .AddSingleton<IUserClient, UserClient>()
             .AddSingleton<IAuthenticationService, AuthenticationService>()
+            .AddSingleton<IJournalClient, JournalClient>()
+            .AddSingleton<ILocalStorage, LocalStorage>()
+            .AddSingleton(MobileMapperConfiguration.CreateMapper())
+            .AddSingleton<IDownloadService, DownloadService>()
+            .AddSynchronizedDbContextPool<CareDbContext, CareDbContextOptionsConfigurator>()
             .BuildServiceProvider();
     }
 
@@ -83,6 +91,27 @@ public sealed class ServicesTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task LoginDownloadsStoreTheTemplatesAndTheUsersEntriesAndReportAFailedDownload()
+    {
+        await _services.GetRequiredService<IAppDbContextMigrator>().MigrateAsync();
+        await Auth.LoginAsync(new LoginRequest("alex", "Parent123"));
+        var downloads = _services.GetRequiredService<IDownloadService>();
+
+        Assert.True(await downloads.DownloadJournalTemplatesAsync());
+        Assert.True(await downloads.DownloadJournalEntriesAsync());
+        await _server.StopAsync();
+        Assert.False(await downloads.DownloadJournalEntriesAsync());
+
+        var store = _server.Services.GetRequiredService<Store>();
+        var alex = store.Users.Single(u => u.Username == "alex").Id;
+        using var unitOfWork = _services.GetRequiredService<IUnitOfWorkFactory<CareDbContext>>().Create();
+        var templates = await unitOfWork.ReadAsync(db => db.Query<JournalTemplateEntity>().Select(t => t.Id.ToString()));
+        var entries = await unitOfWork.ReadAsync(db => db.Query<JournalEntryEntity>().Select(e => e.Id.ToString()));
+        Assert.Equal(store.JournalTemplates.Select(t => (string)t!["id"]!).Order(), templates.Order());
+        Assert.Equal(store.Entries.Where(e => e.OwnerId == alex).Select(e => e.Id).Order(), entries.Order());
+    }
+
+    [Fact]
     public async Task MutexTaskFactoryRunsOnceForConcurrentCallersAndAgainAfterwards()
     {
         var runs = 0;
@@ -107,7 +136,11 @@ public sealed class ServicesTests : IAsyncLifetime
 
     private sealed class LocalEnvironment : ICareEnvironmentService
     {
-        public event PropertyChangedEventHandler? PropertyChanged;
+        public event PropertyChangedEventHandler? PropertyChanged
+        {
+            add { }
+            remove { }
+        }
 
         public CareEnvironment CurrentEnvironment => CareEnvironment.Local;
 

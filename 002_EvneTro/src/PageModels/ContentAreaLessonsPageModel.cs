@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Messaging.Messages;
 using EvneTro.I18n;
 using EvneTro.Messages.Lesson;
 using EvneTro.Models;
-using EvneTro.Models.ContentArea;
 using EvneTro.Models.Lesson;
 using EvneTro.Models.ModuleLesson;
 using EvneTro.PageModels.Lesson;

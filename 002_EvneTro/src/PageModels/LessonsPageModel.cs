@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using CommunityToolkit.Maui.Core.Extensions;
 using EvneTro.Messages.Lesson;
 using EvneTro.Models;
-using EvneTro.Models.ContentArea;
 using EvneTro.Models.Lesson;
 using EvneTro.Models.ModuleLesson;
 using EvneTro.PageModels.LessonModule;
@@ -14,8 +13,6 @@ using EvneTro.ViewModels.ContentArea;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using EvneTro.ViewModels.Spaces;
-using EvneTro.ViewModels.Spaces.Summary;
 using Microsoft.Maui.Dispatching;
 using Nalu;
 

@@ -1,4 +1,3 @@
-using EvneTro.Enums.Event;
 using EvneTro.ViewModels.Notifications;
 
 namespace EvneTro.Pages;

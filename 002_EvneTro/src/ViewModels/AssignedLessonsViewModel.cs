@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using EvneTro.Constants.Keys;
 using EvneTro.Messages.Lesson;
 using EvneTro.Models.Lesson;
 using EvneTro.Services;

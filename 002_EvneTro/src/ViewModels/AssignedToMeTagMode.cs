@@ -7,5 +7,7 @@ public enum AssignedToMeTagMode
     /// </summary>
     Implicit,
 
-    Explicit
+    Explicit,
+
+    New
 }

@@ -4,8 +4,6 @@ using EvneTro.Models;
 using EvneTro.Models.Lesson;
 using EvneTro.Popups;
 using EvneTro.PageModels.Popups;
-using EvneTro.PageModels.Popups.PopupContent;
-using EvneTro.PageModels.Popups.PopupContent.OptionalPopupContent;
 using EvneTro.Services;
 using EvneTro.States;
 using Microsoft.Extensions.Logging;

@@ -1,6 +1,5 @@
 using EvneTro.Messages;
 using EvneTro.Models.Journal;
-using EvneTro.Models.System.Requests;
 using EvneTro.Services;
 using MongoDB.Bson;
 using Nalu;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using EvneTro.Models;
 using EvneTro.Models.UserProfile;
-using EvneTro.PageModels.Tabs;
 using EvneTro.Pages;
 using EvneTro.Services;
 using Nalu;

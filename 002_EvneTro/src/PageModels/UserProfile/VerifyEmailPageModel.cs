@@ -87,7 +87,7 @@ public partial class VerifyEmailPageModel : ObservableObject, IEnteringAware<Ver
 
     private async Task OnboardingAsync()
     {
-        var result = await accountService.OnboardAccountAsync(Email);
+        var result = await accountService.OnboardAccountAsync(Email, string.Empty);
         switch (result)
         {
             case OnboardAccountResult.Success:

@@ -28,6 +28,8 @@ public static class CrLayoutExtensions
         return frame.Size;
     }
 
+    private static bool IsExplicitSet(this double value) => !double.IsNaN(value);
+
     public static LayoutAlignment ToLayoutAlignmentPrimitive(this LayoutOptions layoutOptions) =>
         layoutOptions.Alignment switch
         {

@@ -1,8 +1,5 @@
 using EvneTro.Constants;
 using EvneTro.Controls;
-using EvneTro.Controls.Buttons;
-using EvneTro.Messaging;
-using EvneTro.Messaging.Entries.Lessons;
 using EvneTro.PageModels;
 using EvneTro.ViewModels;
 using DevExpress.Maui.Core;

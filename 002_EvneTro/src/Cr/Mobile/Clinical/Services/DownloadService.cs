@@ -44,7 +44,7 @@ public class DownloadService(
                 var existing = await uow.Database.FindAsync<JournalTemplateEntity>([model.Id], cancellationToken);
                 if (existing == null)
                 {
-                    uow.Database.Attach(model);
+                    uow.Database.Add(model);
                     continue;
                 }
 
@@ -97,7 +97,7 @@ public class DownloadService(
                 var existing = await uow.Database.FindAsync<JournalEntryEntity>([model.Id], cancellationToken);
                 if (existing == null)
                 {
-                    uow.Database.Attach(model);
+                    uow.Database.Add(model);
                     continue;
                 }
 
