@@ -7,12 +7,12 @@ using Nalu;
 
 namespace EvneTro.PageModels.UserProfile;
 
-public partial class ForgotPasswordSuccessPageModel : ObservableObject, IEnteringAware<AccountSetupSuccessIntent>
+public partial class AccountSetupSuccessPageModel : ObservableObject, IEnteringAware<AccountSetupSuccessIntent>
 {
     readonly INavigationService _navigationService;
     string _email;
 	
-	public ForgotPasswordSuccessPageModel(INavigationService navigationService)
+	public AccountSetupSuccessPageModel(INavigationService navigationService)
 	{
         _navigationService = navigationService;
         _email = string.Empty;
