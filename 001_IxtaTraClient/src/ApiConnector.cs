@@ -279,7 +279,7 @@ public abstract class ApiConnector : IApiConnector
         }
         catch (Exception ex) when (ex is not ApiException)
         {
-            throw new ApiException(ApiErrorType.Fatal, method, path, $"{ex.Message}. Inner Exception: {ex.InnerException?.Message}");
+            throw new ApiException(ex is HttpRequestException ? ApiErrorType.Network : ApiErrorType.Fatal, method, path, $"{ex.Message}. Inner Exception: {ex.InnerException?.Message}");
         }
     }
 

@@ -62,12 +62,12 @@ public class ApiConnectorTests
     }
 
     [Fact]
-    public async Task TransportFailureAndNullBodyBecomeFatal()
+    public async Task LostConnectionIsNetworkAndNullBodyIsFatal()
     {
         _connector.Handler.Fail(new HttpRequestException("unreachable")).Reply(HttpStatusCode.OK, "null");
         var lessons = new LessonClient(_connector);
 
-        Assert.Equal(ApiErrorType.Fatal, (await Assert.ThrowsAsync<ApiException>(() => lessons.GetAssignedLessonsAsync())).ErrorType);
+        Assert.Equal(ApiErrorType.Network, (await Assert.ThrowsAsync<ApiException>(() => lessons.GetAssignedLessonsAsync())).ErrorType);
         Assert.Equal(ApiErrorType.Fatal, (await Assert.ThrowsAsync<ApiException>(() => lessons.GetAssignedLessonsAsync())).ErrorType);
     }
 
