@@ -217,9 +217,9 @@ public static class LessonEndpoints
             {
                 return lesson is null ? NotFound("Lesson") : Forbidden("Lesson");
             }
-            if (body.TaskStatus is not ("completed" or "not_completed") || body.EndTime < body.StartTime)
+            if (body.TaskStatus is not ("completed" or "not_completed" or "repeat_completed") || body.EndTime < body.StartTime)
             {
-                return Error(400, "InvalidActivity", "Status must be completed or not_completed, ending after it starts");
+                return Error(400, "InvalidActivity", "Status must be completed, not_completed or repeat_completed, ending after it starts");
             }
 
             store.Activities.Add(new JsonObject

@@ -56,7 +56,7 @@ public class ChooseTemplate : ContentView
 
     private void Update()
     {
-        var item = BoundTo ?? BindingContext;
+        var item = IsSet(BoundToProperty) ? BoundTo : BindingContext;
         var template = Value ? TrueTemplate : FalseTemplate;
         if (template is DataTemplateSelector selector)
         {

@@ -11,5 +11,7 @@ public enum LessonActivityStatus
     /// renaming the value breaks existing payloads.
     /// </summary>
     [EnumMember(Value = "not_completed")]
-    InProgress
+    InProgress,
+    [EnumMember(Value = "repeat_completed")]
+    RepeatCompleted
 }
