@@ -3,6 +3,7 @@
 // Usage: dotnet run --project examples/EvneTro.Host [-- dataFolder]; Ctrl+C stops it.
 using System.Text;
 using System.Text.Json.Nodes;
+using Android.Runtime;
 using DevExpress.Maui.Controls;
 using EvneTro;
 using Microsoft.Extensions.DependencyInjection;
@@ -19,11 +20,10 @@ Console.CancelKeyPress += (_, e) =>
     stopped.TrySetResult();
 };
 
-MauiApp mauiApp = null!;
+var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
 await device.Dispatcher.InvokeAsync(() =>
 {
-    mauiApp = MauiProgram.CreateMauiApp();
-    IPlatformApplication.Current = new HostApplication(mauiApp.Services);
+    application.OnCreate();
 
     var activity = new MainActivity();
     activity.PerformCreate(null);
@@ -34,7 +34,7 @@ await device.Dispatcher.InvokeAsync(() =>
     Print(shell.CurrentPage);
 });
 
-var reports = (SentryEnvelopes)mauiApp.Services.GetRequiredService<SentryMauiOptions>().Transport!;
+var reports = (SentryEnvelopes)application.Services.GetRequiredService<SentryMauiOptions>().Transport!;
 while (!stopped.Task.IsCompleted)
 {
     while (device.Dispatcher.Faults.TryDequeue(out var fault))
@@ -91,11 +91,4 @@ static IEnumerable<string> Texts(IVisualTreeElement element)
     {
         yield return text;
     }
-}
-
-sealed class HostApplication(IServiceProvider services) : IPlatformApplication
-{
-    public IServiceProvider Services { get; } = services;
-
-    public IApplication Application { get; } = services.GetRequiredService<IApplication>();
 }

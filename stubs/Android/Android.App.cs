@@ -20,9 +20,15 @@ namespace Android.App
         public ConfigChanges ConfigurationChanges { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ApplicationAttribute : Attribute;
+
     public class Application : Context
     {
         public static Context Context { get; } = new Application();
+
+        /// <summary>Called by the system (here: the host or a test) when the process starts.</summary>
+        public virtual void OnCreate() { }
     }
 
     public class Activity : Context

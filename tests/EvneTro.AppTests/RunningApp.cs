@@ -1,3 +1,4 @@
+using Android.Runtime;
 using CareApi;
 using EvneTro;
 using Microsoft.AspNetCore.Builder;
@@ -21,7 +22,7 @@ public abstract class RunningApp : IAsyncLifetime
 
     protected StandInDevice Device { get; private set; } = null!;
 
-    protected MauiApp App { get; private set; } = null!;
+    protected MainApplication App { get; private set; } = null!;
 
     protected Store Store => _server.Services.GetRequiredService<Store>();
 
@@ -34,8 +35,8 @@ public abstract class RunningApp : IAsyncLifetime
         Device = DeviceStandIns.Install(_dataFolder);
         await Device.Dispatcher.InvokeAsync(() =>
         {
-            App = MauiProgram.CreateMauiApp();
-            IPlatformApplication.Current = new TestApplication(App.Services);
+            App = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            App.OnCreate();
             var activity = new MainActivity();
             activity.PerformCreate(null);
             activity.PerformResume();
@@ -44,7 +45,7 @@ public abstract class RunningApp : IAsyncLifetime
 
     public async Task DisposeAsync()
     {
-        await Device.Dispatcher.InvokeAsync(() => App.DisposeAsync().AsTask());
+        await Device.Dispatcher.InvokeAsync(() => ((IAsyncDisposable)App.Services).DisposeAsync().AsTask());
         await _server.DisposeAsync();
         Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
         Directory.Delete(_dataFolder, recursive: true);
@@ -76,11 +77,4 @@ public abstract class RunningApp : IAsyncLifetime
     }
 
     protected Task OnMainThreadAsync(Func<Task> work) => Device.Dispatcher.InvokeAsync(work);
-
-    private sealed class TestApplication(IServiceProvider services) : IPlatformApplication
-    {
-        public IServiceProvider Services { get; } = services;
-
-        public IApplication Application { get; } = services.GetRequiredService<IApplication>();
-    }
 }

@@ -34,6 +34,12 @@ public partial class CareEnvironmentService : ObservableObject, ICareEnvironment
 
     private static CareEnvironment GetDefaultEnvironment()
     {
+        // CARE_API_URL names the Local server (the care API stand-in on this machine), so it is the default when set.
+        if (Environment.GetEnvironmentVariable("CARE_API_URL") is not null)
+        {
+            return CareEnvironment.Local;
+        }
+
 #if DEBUG
         return CareEnvironment.Development;
 #elif SIT
