@@ -1,6 +1,8 @@
 using Android.Runtime;
 using CareApi;
 using EvneTro;
+using EvneTro.PageModels.Login;
+using EvneTro.Pages;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
@@ -49,6 +51,20 @@ public abstract class RunningApp : IAsyncLifetime
         await _server.DisposeAsync();
         Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
         Directory.Delete(_dataFolder, recursive: true);
+    }
+
+    /// <summary>Logs in through the login page's model, as a user would, and waits for the tabs.</summary>
+    protected async Task<HomePage> LoginAsync(string username = "alex", string password = "Parent123")
+    {
+        var model = (LoginPageModel)(await WaitForPageAsync<LoginPage>()).BindingContext;
+        await OnMainThreadAsync(() =>
+        {
+            model.LoginViewModel.EmailOrUsername = username;
+            model.LoginViewModel.Password = password;
+            return model.LoginCommand.ExecuteAsync(null);
+        });
+
+        return await WaitForPageAsync<HomePage>();
     }
 
     /// <summary>Waits until the shell shows a page of type TPage, and fails on an exception the app reported meanwhile.</summary>

@@ -1,4 +1,3 @@
-using EvneTro.Core.Models;
 using EvneTro.PageModels.Login;
 using EvneTro.Pages;
 using EvneTro.States;
@@ -19,18 +18,8 @@ public class StartTests : RunningApp
     [Fact]
     public async Task AfterLoginTheTabsShowWithTheJournalSynced()
     {
-        var model = (LoginPageModel)(await WaitForPageAsync<LoginPage>()).BindingContext;
+        await LoginAsync();
 
-        await OnMainThreadAsync(() =>
-        {
-            model.LogoLongTappedCommand.Execute(null);
-            model.SetEnvironmentCommand.Execute(CareEnvironment.Local);
-            model.LoginViewModel.EmailOrUsername = "alex";
-            model.LoginViewModel.Password = "Parent123";
-            return model.LoginCommand.ExecuteAsync(null);
-        });
-
-        await WaitForPageAsync<HomePage>();
         var alex = Store.Users.Single(u => u.Username == "alex");
         var expected = Store.Entries.Where(e => e.OwnerId == alex.Id && e.DeletedAt is null).Select(e => e.Id).Order();
         var synced = App.Services.GetRequiredService<IJournalState>().JournalEntries.Select(e => e.Entry.Id.ToString()).Order();
