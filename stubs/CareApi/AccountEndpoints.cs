@@ -151,9 +151,18 @@ public static partial class AccountEndpoints
             }
             if (!string.IsNullOrEmpty(body.VerificationCode))
             {
-                return !store.Passcodes.TryGetValue(body.Email, out var sent) || sent.Value != body.VerificationCode
-                    ? Error(400, "InvalidPasscode", "The passcode is not valid")
-                    : store.IsExpired(sent) ? Error(400, "ExpiredPasscode", "The passcode has expired") : Results.Ok();
+                if (!store.Passcodes.TryGetValue(body.Email, out var sent) || sent.Value != body.VerificationCode)
+                {
+                    return Error(400, "InvalidPasscode", "The passcode is not valid");
+                }
+                if (store.IsExpired(sent))
+                {
+                    return Error(400, "ExpiredPasscode", "The passcode has expired");
+                }
+
+                store.Passcodes.Remove(body.Email);
+                context.Caller().Email = body.Email;
+                return Results.Ok();
             }
 
             store.SendCode(store.Passcodes, body.Email, context.Caller(), "Onboarding passcode", body.Email);

@@ -1,5 +1,7 @@
+using System.Reflection;
 using Android.Runtime;
 using CareApi;
+using DevExpress.Maui.Controls;
 using EvneTro;
 using EvneTro.PageModels.Login;
 using EvneTro.Pages;
@@ -7,6 +9,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
 using Microsoft.Maui.Hosting;
+using Plugin.Firebase.CloudMessaging;
 using StandIn.Essentials;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,27 +24,53 @@ public abstract class RunningApp : IAsyncLifetime
 {
     private readonly string _dataFolder = Directory.CreateTempSubdirectory("evnetro-app-").FullName;
     private WebApplication _server = null!;
+    private MainActivity _activity = null!;
 
     protected StandInDevice Device { get; private set; } = null!;
 
     protected MainApplication App { get; private set; } = null!;
 
+    protected MainActivity Activity => _activity;
+
     protected Store Store => _server.Services.GetRequiredService<Store>();
+
+    /// <summary>The care API stand-in's clock: Advance moves it on, so its tokens and codes expire.</summary>
+    protected ServerClock Clock { get; } = new();
 
     public async Task InitializeAsync()
     {
-        _server = CareApiServer.Create(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning"]);
+        _server = CareApiServer.Create(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning"], Clock);
         await _server.StartAsync();
         Environment.SetEnvironmentVariable("CARE_API_URL", _server.Urls.First());
+        await Firebase.Messaging.FirebaseMessaging.Instance.DeleteToken();
+        await StartAppAsync();
+    }
+
+    /// <summary>Closes the app and starts it again on the same data folder, as after a restart of the phone app.</summary>
+    protected async Task RestartAsync()
+    {
+        await Device.Dispatcher.InvokeAsync(() => ((IAsyncDisposable)App.Services).DisposeAsync().AsTask());
+        Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+        await StartAppAsync();
+    }
+
+    private async Task StartAppAsync()
+    {
+        // A new process: no popup of an earlier run is on screen, no push handler of its activity is attached.
+        DXPopup.Opened.ToList().ForEach(popup => popup.IsOpen = false);
+        foreach (var handler in new[] { "TokenChanged", "NotificationReceived", "NotificationTapped", "Error" })
+        {
+            typeof(FirebaseCloudMessagingImplementation).GetField(handler, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(FirebaseCloudMessagingImplementation.Instance, null);
+        }
 
         Device = DeviceStandIns.Install(_dataFolder);
         await Device.Dispatcher.InvokeAsync(() =>
         {
             App = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             App.OnCreate();
-            var activity = new MainActivity();
-            activity.PerformCreate(null);
-            activity.PerformResume();
+            _activity = new MainActivity();
+            _activity.PerformCreate(null);
+            _activity.PerformResume();
         });
     }
 
@@ -85,6 +114,21 @@ public abstract class RunningApp : IAsyncLifetime
         }
     }
 
+    /// <summary>Leaves the app as the home button does: the activity is paused and stopped (App.OnSleep).</summary>
+    protected Task SendToBackgroundAsync() => OnMainThreadAsync(() =>
+    {
+        _activity.PerformPause();
+        _activity.PerformStop();
+        return Task.CompletedTask;
+    });
+
+    /// <summary>Returns to the app: the stopped activity is restarted and resumed (App.OnResume).</summary>
+    protected Task BringToForegroundAsync() => OnMainThreadAsync(() =>
+    {
+        _activity.PerformResume();
+        return Task.CompletedTask;
+    });
+
     protected async Task<T> OnMainThreadAsync<T>(Func<T> work)
     {
         T result = default!;
@@ -93,4 +137,15 @@ public abstract class RunningApp : IAsyncLifetime
     }
 
     protected Task OnMainThreadAsync(Func<Task> work) => Device.Dispatcher.InvokeAsync(work);
+
+    protected Task OnMainThreadAsync(Action work) => OnMainThreadAsync(() => { work(); return Task.CompletedTask; });
+}
+
+public sealed class ServerClock : TimeProvider
+{
+    private TimeSpan _ahead;
+
+    public void Advance(TimeSpan by) => _ahead += by;
+
+    public override DateTimeOffset GetUtcNow() => base.GetUtcNow() + _ahead;
 }

@@ -6,7 +6,8 @@ using static EvneTro.Services.AuthenticationService;
 
 namespace EvneTro.Services;
 
-public sealed class AccountService(IUserClient userClient) : IAccountService
+public sealed class AccountService(IUserClient userClient, IAuthClient authClient, IAuthenticationService authenticationService)
+    : IAccountService
 {
     public async Task<VerifyAccountEmailResult> VerifyAccountEmailAsync(string email, CancellationToken cancellationToken = default)
     {
@@ -39,6 +40,12 @@ public sealed class AccountService(IUserClient userClient) : IAccountService
         try
         {
             await userClient.OnboardAccountAsync(new OnboardUserRequest(email, passcode), cancellationToken);
+            // A verified passcode gives the account its email, which ends onboarding.
+            if (passcode.Length > 0)
+            {
+                await authenticationService.UpdateUserInfoAsync(await authClient.GetUserInfoAsync(cancellationToken), cancellationToken);
+            }
+
             return OnboardAccountResult.Success;
         }
         catch (Exception ex)

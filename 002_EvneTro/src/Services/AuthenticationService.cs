@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text.Json;
 using CommunityToolkit.Mvvm.ComponentModel;
 using IxtaTra.Client.Clients;
@@ -11,6 +12,9 @@ using IxtaTra.Client.Responses.User;
 using EvneTro.Constants;
 using EvneTro.Models;
 using EvneTro.Models.UserProfile;
+using EvneTro.PageModels.Login;
+using EvneTro.Pages;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace EvneTro.Services;
 
@@ -24,7 +28,8 @@ public sealed partial class AuthenticationService(
     ITokensService tokensService,
     ISecureStorage secureStorage,
     TimeProvider timeProvider,
-    IHub sentryHub
+    IHub sentryHub,
+    IServiceProvider services
 ) : ObservableObject, IAuthenticationService
 {
     [ObservableProperty] private CurrentUserInfo _currentUser = null!;
@@ -67,9 +72,23 @@ public sealed partial class AuthenticationService(
         catch (Exception ex)
         {
             sentryHub.CaptureException(ex);
+            if (ex is ApiException { StatusCode: HttpStatusCode.Unauthorized })
+            {
+                await ShowExpiredSessionAsync();
+            }
+
             return false;
         }
     }
+
+    /// <summary>
+    /// A refused refresh asks for the password again, on one page however many calls fail.
+    /// </summary>
+    private Task ShowExpiredSessionAsync() =>
+        Application.Current?.Dispatcher.DispatchAsync(() => Shell.Current?.CurrentPage is null or ExpiredSessionPage
+            ? Task.CompletedTask
+            : services.GetRequiredService<INavigationService>().GoToAsync(Navigation.Relative().Push<ExpiredSessionPageModel>()))
+        ?? Task.CompletedTask;
 
     public async Task<ForgotPasswordResult> ForgotPasswordAsync(string email, CancellationToken cancellationToken = default)
     {
