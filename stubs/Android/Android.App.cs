@@ -33,6 +33,8 @@ namespace Android.App
 
     public class Activity : Context
     {
+        private bool _stopped;
+
         public Activity() => Window = new Window(this);
 
         public Intent? Intent { get; set; }
@@ -52,7 +54,21 @@ namespace Android.App
         public void PerformResume()
         {
             AndroidDevice.CurrentActivity = this;
+            if (_stopped)
+            {
+                _stopped = false;
+                OnRestart();
+            }
+
             OnResume();
+        }
+
+        public void PerformPause() => OnPause();
+
+        public void PerformStop()
+        {
+            _stopped = true;
+            OnStop();
         }
 
         public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
@@ -60,6 +76,12 @@ namespace Android.App
         protected virtual void OnCreate(Bundle? savedInstanceState) { }
 
         protected virtual void OnResume() { }
+
+        protected virtual void OnPause() { }
+
+        protected virtual void OnStop() { }
+
+        protected virtual void OnRestart() { }
 
         protected virtual void OnNewIntent(Intent? intent) { }
 
