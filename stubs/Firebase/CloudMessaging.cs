@@ -49,7 +49,13 @@ namespace Plugin.Firebase.CloudMessaging
 
         public Task CheckIfValidAsync() => Task.CompletedTask;
 
-        public Task<string> GetTokenAsync() => Task.FromResult(FirebaseMessaging.Instance.GetToken());
+        /// <summary>The token arrives later on the main thread, as the push service's answer does.</summary>
+        public Task<string> GetTokenAsync()
+        {
+            var token = new TaskCompletionSource<string>();
+            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => token.SetResult(FirebaseMessaging.Instance.GetToken()));
+            return token.Task;
+        }
 
         /// <summary>Hands on an intent that the system delivers when the user taps a notification in the tray.</summary>
         public static void OnNewIntent(Intent intent)

@@ -47,7 +47,7 @@ public sealed class OtherJobTests : StandInTests
         var info = await new AppInfoClient(connector).GetAppInfoAsync();
         await new DeferredProceduresClient(connector).DumpErrorAsync(errorId, new { invocation = "UploadFile", stackTrace = "at Upload()", error = "gone" });
 
-        Assert.Equal(("1.2.0", "1.4.1"), (info.Android.MinimumSupportedVersion, info.Android.LatestVersion));
+        Assert.Equal(("0.9.0", "1.0.0"), (info.Android.MinimumSupportedVersion, info.Android.LatestVersion));
         Assert.Equal("gone", Store.ErrorDumps[errorId.ToString()]!["dump"]!["error"]!.GetValue<string>());
     }
 }

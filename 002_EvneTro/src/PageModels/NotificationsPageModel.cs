@@ -6,7 +6,7 @@ using Nalu;
 
 namespace EvneTro.PageModels;
 
-public sealed partial class NotificationsPageModel : ObservableObject
+public sealed partial class NotificationsPageModel : ObservableObject, IAppearingAware
 {
     private readonly INavigationService _navigationService;
 
@@ -17,6 +17,11 @@ public sealed partial class NotificationsPageModel : ObservableObject
     }
 
     public INotificationState NotificationState { get; }
+
+    public async ValueTask OnAppearingAsync()
+    {
+        await Task.WhenAll(NotificationState.UnreadNotifications.ReloadAsync(), NotificationState.NotificationHistory.ReloadAsync());
+    }
 
     /// <summary>
     /// Works on a copy, since marking moves items out of the unread list.

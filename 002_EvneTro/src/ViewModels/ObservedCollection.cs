@@ -9,7 +9,7 @@ public sealed class ObservedCollection<T> : PositionAwareObservableCollection<T>
         // Each emission replaces the whole contents; a non-collection sequence is copied first so
         // it is enumerated once.
         _subscription = source.Subscribe(items =>
-            Replace(items as IReadOnlyCollection<T> ?? [.. items])
+            ResetWith(items as IReadOnlyCollection<T> ?? [.. items])
         );
     }
 

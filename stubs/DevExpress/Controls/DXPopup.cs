@@ -1,4 +1,4 @@
-// Stands in for DevExpress.Maui.Controls' DXPopup: content shown over the page while IsOpen.
+// Stands in for DevExpress.Maui.Controls' DXPopup: content shown over the page while IsOpen; Opened lists the ones on screen.
 namespace DevExpress.Maui.Controls;
 
 public enum PopupHorizontalAlignment
@@ -12,7 +12,20 @@ public enum PopupHorizontalAlignment
 
 public class DXPopup : ContentView
 {
-    public static readonly BindableProperty IsOpenProperty = BindableProperty.Create(nameof(IsOpen), typeof(bool), typeof(DXPopup), false, BindingMode.TwoWay);
+    private static readonly List<DXPopup> s_opened = [];
+
+    public static readonly BindableProperty IsOpenProperty = BindableProperty.Create(nameof(IsOpen), typeof(bool), typeof(DXPopup), false, BindingMode.TwoWay,
+        propertyChanged: (popup, _, isOpen) =>
+        {
+            lock (s_opened)
+            {
+                s_opened.Remove((DXPopup)popup);
+                if ((bool)isOpen)
+                {
+                    s_opened.Add((DXPopup)popup);
+                }
+            }
+        });
     public static readonly BindableProperty AllowScrimProperty = BindableProperty.Create(nameof(AllowScrim), typeof(bool), typeof(DXPopup), false);
     public static readonly BindableProperty ScrimColorProperty = BindableProperty.Create(nameof(ScrimColor), typeof(Color), typeof(DXPopup));
     public static readonly BindableProperty CloseOnScrimTapProperty = BindableProperty.Create(nameof(CloseOnScrimTap), typeof(bool), typeof(DXPopup), true);
@@ -35,4 +48,13 @@ public class DXPopup : ContentView
     public double ShadowRadius { get => (double)GetValue(ShadowRadiusProperty); set => SetValue(ShadowRadiusProperty, value); }
     public PopupHorizontalAlignment HorizontalAlignment { get => (PopupHorizontalAlignment)GetValue(HorizontalAlignmentProperty); set => SetValue(HorizontalAlignmentProperty, value); }
     public View? PlacementTarget { get => (View?)GetValue(PlacementTargetProperty); set => SetValue(PlacementTargetProperty, value); }
+
+    public static IReadOnlyList<DXPopup> Opened
+    {
+        get
+        {
+            lock (s_opened)
+                return s_opened.ToList();
+        }
+    }
 }
