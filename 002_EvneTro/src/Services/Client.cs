@@ -101,7 +101,7 @@ public class ConnectivityWaiter : IConnectivityWaiter
     public ConnectivityWaiter(IConnectivity connectivity)
     {
         _connectivity = connectivity;
-        _connected = new TaskCompletionSource<bool>();
+        _connected = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         // Subscribes before checking the current state, so a change that arrives between the two
         // steps still completes the source.
@@ -130,7 +130,7 @@ public class ConnectivityWaiter : IConnectivityWaiter
             // therefore keep sharing a single pending task.
             if (_connected.Task.IsCompleted)
             {
-                _connected = new TaskCompletionSource<bool>();
+                _connected = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             }
         }
     }

@@ -220,6 +220,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
                 var index = _journals.FindIndex(j => j.Id == journal.Id);
                 if (index >= 0)
                 {
+                    journal.VisitedAt = _journals[index].VisitedAt;
                     _journals[index] = journal;
                 }
                 else
