@@ -77,6 +77,8 @@ public abstract class RunningApp : IAsyncLifetime
     public async Task DisposeAsync()
     {
         await Device.Dispatcher.InvokeAsync(() => ((IAsyncDisposable)App.Services).DisposeAsync().AsTask());
+        // The process-wide messenger outlives this app here, unlike on a phone: the next test's app starts without its recipients.
+        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         await _server.DisposeAsync();
         Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
         Directory.Delete(_dataFolder, recursive: true);
