@@ -269,8 +269,7 @@ public class AccountJobTests : RunningApp
 
     private async Task<ProfilePageModel> OpenProfileAsync()
     {
-        await OnMainThreadAsync(() => Navigation().GoToAsync(Nalu.Navigation.Absolute().ShellContent<ProfilePageModel>()));
-        return await ModelOfAsync<ProfilePage, ProfilePageModel>();
+        return (ProfilePageModel)(await GoToTabAsync<ProfilePage>(Nalu.Navigation.Absolute().ShellContent<ProfilePageModel>())).BindingContext;
     }
 
     private async Task ChangePasswordAsync(string current, string password)

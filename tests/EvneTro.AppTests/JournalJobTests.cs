@@ -369,9 +369,7 @@ public class JournalJobTests : RunningApp
     private async Task<(JournalPage Page, JournalPageModel Model)> OpenJournalAsync()
     {
         await LoginAsync();
-        await OnMainThreadAsync(() => App.Services.GetRequiredService<INavigationService>()
-            .GoToAsync(Navigation.Absolute().ShellContent<JournalPageModel>()));
-        var page = await WaitForPageAsync<JournalPage>();
+        var page = await GoToTabAsync<JournalPage>(Navigation.Absolute().ShellContent<JournalPageModel>());
         var model = (JournalPageModel)page.BindingContext;
         await UntilAsync(() => model.JournalState.JournalEntries.Count == 2);
         return (page, model);

@@ -243,9 +243,7 @@ public class LessonJobTests : RunningApp
     private async Task<(LessonsPage Page, LessonsPageModel Model)> OpenLessonsAsync()
     {
         await LoginAsync();
-        await OnMainThreadAsync(() => App.Services.GetRequiredService<INavigationService>()
-            .GoToAsync(Navigation.Absolute().ShellContent<LessonsPageModel>().WithIntent(LessonTab.ToDo)));
-        var page = await WaitForPageAsync<LessonsPage>();
+        var page = await GoToTabAsync<LessonsPage>(Navigation.Absolute().ShellContent<LessonsPageModel>().WithIntent(LessonTab.ToDo));
         var model = (LessonsPageModel)page.BindingContext;
         await UntilAsync(() => model.AssignedLessons.IsInitialized);
         return (page, model);

@@ -293,8 +293,7 @@ public class NotificationProfileJobTests : RunningApp
 
     private async Task<TModel> GoToTabAsync<TPage, TModel>() where TPage : Page where TModel : class
     {
-        await OnMainThreadAsync(() => App.Services.GetRequiredService<INavigationService>().GoToAsync(Navigation.Absolute().ShellContent<TModel>()));
-        return (TModel)(await WaitForPageAsync<TPage>()).BindingContext;
+        return (TModel)(await GoToTabAsync<TPage>(Navigation.Absolute().ShellContent<TModel>())).BindingContext;
     }
 
     private async Task UntilAsync(Func<bool> condition)

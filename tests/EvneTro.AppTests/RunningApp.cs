@@ -116,6 +116,25 @@ public abstract class RunningApp : IAsyncLifetime
         }
     }
 
+    /// <summary>
+    /// Goes to a tab as a tap on it does, and waits for its page. The tap is repeated while the start-up's own navigation
+    /// to the home tab may still be finishing, as a user taps again.
+    /// </summary>
+    protected async Task<TPage> GoToTabAsync<TPage>(Nalu.INavigationInfo tab) where TPage : Page
+    {
+        for (var tries = 0; ; tries++)
+        {
+            await OnMainThreadAsync(() => App.Services.GetRequiredService<Nalu.INavigationService>().GoToAsync(tab));
+            for (var until = DateTime.UtcNow.AddSeconds(5); DateTime.UtcNow < until; await Task.Delay(50))
+            {
+                if (await OnMainThreadAsync(() => Shell.Current?.CurrentPage) is TPage shown)
+                    return shown;
+            }
+
+            Assert.True(tries < 3, $"{typeof(TPage).Name} not shown.");
+        }
+    }
+
     /// <summary>Leaves the app as the home button does: the activity is paused and stopped (App.OnSleep).</summary>
     protected Task SendToBackgroundAsync() => OnMainThreadAsync(() =>
     {
