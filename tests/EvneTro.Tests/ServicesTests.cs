@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using CareApi;
 using Cr.Mobile.Clinical.Services;
 using EvneTro.Client;
@@ -35,7 +34,8 @@ public sealed class ServicesTests : DataFolder, IAsyncLifetime
         await _server.StartAsync();
         Environment.SetEnvironmentVariable("CARE_API_URL", _server.Urls.First());
         _services = new ServiceCollection()
-            .AddSingleton<ICareEnvironmentService, LocalEnvironment>()
+            .AddSingleton<IObservabilityService, ObservabilityService>()
+            .AddSingleton<ICareEnvironmentService, CareEnvironmentService>()
             .AddSingleton<ISecureStorage, MemorySecureStorage>()
             .AddSingleton<ITokensService, CareTokensService>()
             .AddSingleton(TimeProvider.System)
@@ -132,20 +132,5 @@ public sealed class ServicesTests : DataFolder, IAsyncLifetime
         Assert.Equal(1, await second);
         Assert.Equal(2, await factory.RunAsync());
         Assert.Equal(2, runs);
-    }
-
-    private sealed class LocalEnvironment : ICareEnvironmentService
-    {
-        public event PropertyChangedEventHandler? PropertyChanged
-        {
-            add { }
-            remove { }
-        }
-
-        public CareEnvironment CurrentEnvironment => CareEnvironment.Local;
-
-        public void SetEnvironment(CareEnvironment environment) => throw new NotSupportedException();
-
-        public void SetDefaultEnvironment() => throw new NotSupportedException();
     }
 }
