@@ -1,5 +1,5 @@
 // Does the Android host's part for EvneTro on this machine: it starts the device stand-ins and their main thread, the
-// application (MauiProgram.CreateMauiApp) and MainActivity's lifecycle, then prints each page shown with its texts.
+// application (MauiProgram.CreateMauiApp) and MainActivity's lifecycle, then prints each page shown with its texts and each alert.
 // Usage: dotnet run --project examples/EvneTro.Host [-- dataFolder]; Ctrl+C stops it.
 using System.Text;
 using System.Text.Json.Nodes;
@@ -10,6 +10,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Sentry.Maui;
+using StandIn;
 using StandIn.Essentials;
 
 var device = DeviceStandIns.Install(args.ElementAtOrDefault(0));
@@ -35,8 +36,17 @@ await device.Dispatcher.InvokeAsync(() =>
 });
 
 var reports = (SentryEnvelopes)application.Services.GetRequiredService<SentryMauiOptions>().Transport!;
+var printedAlerts = new HashSet<AlertDialogShown>();
 while (!stopped.Task.IsCompleted)
 {
+    lock (SystemUi.Alerts)
+    {
+        foreach (var alert in SystemUi.Alerts.Where(printedAlerts.Add))
+        {
+            Console.WriteLine($"Alert: {alert.Title}: {alert.Message}");
+        }
+    }
+
     while (device.Dispatcher.Faults.TryDequeue(out var fault))
     {
         Console.WriteLine($"Unhandled on the main thread: {fault}");

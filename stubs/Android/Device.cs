@@ -73,6 +73,16 @@ public static class SystemUi
 
     internal static void StartActivity(Intent intent) { lock (StartedActivities) StartedActivities.Add(intent); }
 
+    /// <summary>The alert dialogs on the screen, oldest first.</summary>
+    public static List<AlertDialogShown> Alerts { get; } = [];
+
+    internal static Task<bool> ShowAlert(string? title, string? message, string? accept, string? cancel)
+    {
+        var alert = new AlertDialogShown(title, message, accept, cancel);
+        lock (Alerts) Alerts.Add(alert);
+        return alert.Closed;
+    }
+
     internal static ActivityResult Answer(Intent intent) => intent.Action switch
     {
         Intent.ActionGetContent => PickFromGallery(intent),
@@ -119,5 +129,25 @@ public static class SystemUi
         }
         File.Copy(shot, AndroidDevice.ContentResolver.GetPath(output, "w"), overwrite: true);
         return new ActivityResult(ResultOk, null);
+    }
+}
+
+/// <summary>An alert dialog on the screen; a tap on one of its buttons closes it.</summary>
+public sealed class AlertDialogShown(string? title, string? message, string? accept, string? cancel)
+{
+    readonly TaskCompletionSource<bool> _closed = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+    public string? Title { get; } = title;
+    public string? Message { get; } = message;
+    public string? Accept { get; } = accept;
+    public string? Cancel { get; } = cancel;
+
+    internal Task<bool> Closed => _closed.Task;
+
+    /// <summary>Taps a button: the dialog closes, and the app learns whether it was the accept button.</summary>
+    public void Tap(string button)
+    {
+        lock (SystemUi.Alerts) SystemUi.Alerts.Remove(this);
+        _closed.TrySetResult(button == Accept);
     }
 }

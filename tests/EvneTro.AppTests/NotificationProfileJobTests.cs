@@ -20,7 +20,9 @@ using EvneTro.Services;
 using EvneTro.ViewModels;
 using EvneTro.ViewModels.Notifications;
 using Firebase.Messaging;
+using EvneTro.States;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Time.Testing;
 using MongoDB.Bson;
 using Nalu;
 using Plugin.Firebase.CloudMessaging;
@@ -200,8 +202,14 @@ public class NotificationProfileJobTests : RunningApp
         await UntilAsync(() => !model.IsProcessing && toggles[1].IsToggled);
         Assert.True(Store.Users.Single(u => u.Id == Alex).PushNotificationSettings.JournalUpdates);
 
-        await OnMainThreadAsync(() => model.OpenSettingsCommand.Execute(null));
+        var openSettings = page.GetVisualTreeDescendants().OfType<Button>().Single();
+        Assert.True(openSettings.IsVisible);
+        await OnMainThreadAsync(() => openSettings.Command.Execute(null));
         Assert.Equal("package:" + AndroidDevice.PackageName, SystemUi.StartedActivities.Last().Data?.ToString());
+
+        AndroidDevice.Grant(PostNotifications);
+        await BackAndForthAsync();
+        await UntilAsync(() => model.IsPushAuthorized && !openSettings.IsVisible);
     }
 
     [Fact]
@@ -243,12 +251,34 @@ public class NotificationProfileJobTests : RunningApp
         Assert.False(shell.HasJournalNotifications);
 
         await SendToBackgroundAsync();
-        Store.Notify(Alex, "newJournalComment", new { id = ObjectId.GenerateNewId().ToString(), author = "Morgan Hale", comment = "Nice" },
-            new { id = FirstEntry, title = "First week with the calm corner" });
+        NotifyComment();
         await BringToForegroundAsync();
 
         await UntilAsync(() => home.NotificationState.UnreadNotifications.Count == 1);
         await UntilAsync(() => shell.HasJournalNotifications);
+    }
+
+    [Fact]
+    public async Task PollingReloadsEachIntervalAndNotAfterItStops()
+    {
+        Store.Notifications.ForEach(n => n.ViewedAt ??= DateTime.UtcNow);
+        await LoginAsync();
+        await SendToBackgroundAsync();
+        var time = new FakeTimeProvider(DateTimeOffset.UtcNow);
+        var state = App.Services.GetRequiredService<INotificationState>();
+        var poller = new NotificationsPollerForegroundHostedService(state, App.Services.GetRequiredService<IAuthenticationState>(), time);
+        await OnMainThreadAsync(() => poller.StartAsync(CancellationToken.None));
+        await UntilAsync(() => state.UnreadNotifications.Count == 0);
+
+        NotifyComment();
+        time.Advance(TimeSpan.FromSeconds(30));
+        await UntilAsync(() => state.UnreadNotifications.Count == 1);
+
+        await OnMainThreadAsync(() => poller.StopAsync(CancellationToken.None));
+        NotifyComment();
+        time.Advance(TimeSpan.FromMinutes(5));
+        await Task.Delay(500);
+        Assert.Equal(1, await OnMainThreadAsync(() => state.UnreadNotifications.Count));
     }
 
     [Fact]
@@ -268,7 +298,12 @@ public class NotificationProfileJobTests : RunningApp
         await RestartAsync();
         await WaitForPageAsync<LoginPage>();
         Assert.Null(await Device.SecureStorage.GetAsync("AuthToken"));
+        await UntilAsync(() => SystemUi.Alerts.Any(alert => alert.Message == Texts.SecurityErrorAlertMessage));
     }
+
+    private void NotifyComment() => Store.Notify(Alex, "newJournalComment",
+        new { id = ObjectId.GenerateNewId().ToString(), author = "Morgan Hale", comment = "Nice" },
+        new { id = FirstEntry, title = "First week with the calm corner" });
 
     private async Task TapPushAsync(string type, string id, string body)
     {

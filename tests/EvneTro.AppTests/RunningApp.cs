@@ -10,6 +10,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
 using Microsoft.Maui.Hosting;
 using Plugin.Firebase.CloudMessaging;
+using StandIn;
 using StandIn.Essentials;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +59,7 @@ public abstract class RunningApp : IAsyncLifetime
     {
         // A new process: no popup of an earlier run is on screen, no push handler of its activity is attached.
         DXPopup.Opened.ToList().ForEach(popup => popup.IsOpen = false);
+        lock (SystemUi.Alerts) SystemUi.Alerts.Clear();
         foreach (var handler in new[] { "TokenChanged", "NotificationReceived", "NotificationTapped", "Error" })
         {
             typeof(FirebaseCloudMessagingImplementation).GetField(handler, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(FirebaseCloudMessagingImplementation.Instance, null);
