@@ -195,7 +195,7 @@ public class NotificationProfileJobTests : RunningApp
         Assert.All(toggles, t => Assert.True(t.IsToggled));
 
         await OnMainThreadAsync(() => toggles[0].IsToggled = false);
-        await UntilAsync(() => !Store.Users.Single(u => u.Id == Alex).PushNotificationSettings.LessonAssignment);
+        await UntilAsync(() => !model.IsProcessing && !Store.Users.Single(u => u.Id == Alex).PushNotificationSettings.LessonAssignment);
 
         Clock.Advance(TimeSpan.FromDays(31));
         await OnMainThreadAsync(() => toggles[1].IsToggled = false);
@@ -210,6 +210,7 @@ public class NotificationProfileJobTests : RunningApp
         AndroidDevice.Grant(PostNotifications);
         await BackAndForthAsync();
         await UntilAsync(() => model.IsPushAuthorized && !openSettings.IsVisible);
+        AndroidDevice.Revoke(PostNotifications);
     }
 
     [Fact]
