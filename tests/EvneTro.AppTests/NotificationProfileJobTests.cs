@@ -103,13 +103,14 @@ public class NotificationProfileJobTests : RunningApp
         await BackAndForthAsync();
         await UntilAsync(() => FirebaseMessaging.Instance.Token is { } granted && Store.Devices.GetValueOrDefault(granted) == Alex);
 
-        // The first token was sent twice, by the registration and as a new token: the server refused the second.
         var changed = await OnMainThreadAsync(FirebaseMessaging.Instance.RotateToken);
-        await UntilAsync(() => Store.Devices.GetValueOrDefault(changed) == Alex && Store.ErrorDumps.Count == 1);
+        await UntilAsync(() => Store.Devices.GetValueOrDefault(changed) == Alex);
 
+        // At the restart the same token is sent again: the server refuses it, and the queue drops it with a report.
         await RestartAsync();
         await WaitForPageAsync<HomePage>();
-        await UntilAsync(() => Store.ErrorDumps.Count == 2 && App.Services.GetRequiredService<IDeferredProcedures>().PendingInvocations.Count == 0);
+        await UntilAsync(() => Store.ErrorDumps.Values.Any(dump => dump!.ToJsonString().Contains(changed))
+                               && App.Services.GetRequiredService<IDeferredProcedures>().PendingInvocations.Count == 0);
         Assert.Equal(2, Store.Devices.Count);
 
         var profile = await GoToTabAsync<ProfilePage, ProfilePageModel>();
