@@ -38,7 +38,7 @@ public class NotificationProfileJobTests : RunningApp
     private const string PostNotifications = "android.permission.POST_NOTIFICATIONS";
 
     [Fact]
-    public async Task NotificationsListLoadsMoreMarksAllReadAndOpensAnEntry()
+    public async Task NotificationsListLoadsMoreMarksAllReadAndOpensAModuleLessonAndEntry()
     {
         for (var i = 0; i < 25; i++)
         {
@@ -66,6 +66,18 @@ public class NotificationProfileJobTests : RunningApp
 
         await OnMainThreadAsync(list.SendPullToRefresh);
         await UntilAsync(() => state.NotificationHistory.Count == 20 && state.NotificationHistory.All(n => !n.Unread));
+        await OnMainThreadAsync(() => list.SendTap(state.NotificationHistory.OfType<ModuleAssignedNotificationViewModel>().First()));
+        var module = (LessonsWithinModulePageModel)(await WaitForPageAsync<LessonsWithinModulePage>()).BindingContext;
+        await UntilAsync(() => !module.IsLoading);
+        Assert.Equal("Bedtime Module", module.Title);
+        await PopAsync();
+        await WaitForPageAsync<NotificationsPage>();
+        await OnMainThreadAsync(() => list.SendTap(state.NotificationHistory.OfType<LessonAssignedNotificationViewModel>().First()));
+        var lesson = (LessonPageModel)(await WaitForPageAsync<LessonPage>()).BindingContext;
+        await UntilAsync(() => !lesson.IsLoading);
+        Assert.Equal("Calm Down Corner", lesson.Lesson.Title);
+        await PopAsync();
+        await WaitForPageAsync<NotificationsPage>();
         await OnMainThreadAsync(() => list.SendTap(state.NotificationHistory.OfType<NewJournalCommentNotificationViewModel>().Single()));
         var entry = (JournalEntryPageModel)(await WaitForPageAsync<JournalEntryPage>()).BindingContext;
         await UntilAsync(() => entry.Comments.Any(c => c.CommentText.StartsWith("Great start!")));
@@ -234,7 +246,16 @@ public class NotificationProfileJobTests : RunningApp
         (Store.AppInfo["android"]!["minimumSupportedVersion"], Store.AppInfo["android"]!["latestVersion"]) = ("0.1.0", "99.0.0");
         await LoginAsync();
         await BackAndForthAsync();
-        await GoToTabAsync<ProfilePage, ProfilePageModel>();
+        // The popup waits for the check's answer, then for the next root page: the user moves between the tabs.
+        for (var tries = 0; !await OnMainThreadAsync(() => DXPopup.Opened.OfType<NewAppVersionPopup>().Any()); tries++)
+        {
+            Assert.True(tries < 20, "No new-version popup.");
+            if (tries % 2 == 0)
+                await GoToTabAsync<ProfilePage, ProfilePageModel>();
+            else
+                await GoToTabAsync<HomePage, HomePageModel>();
+        }
+
         var popup = await PopupAsync<NewAppVersionPopup>();
 
         var model = (NewAppVersionPopupViewModel)popup.BindingContext;
