@@ -164,8 +164,7 @@ public class AccountJobTests : RunningApp
     public async Task ExpiredSessionAsksForThePasswordAgainOrLogsOut()
     {
         await LoginAsync();
-        Clock.Advance(TimeSpan.FromDays(31));
-        await ChangePasswordAsync("Parent123", "Alex-New-42");
+        await ChangePasswordAsync("Parent123", "Alex-New-42", sessionAge: TimeSpan.FromDays(31));
         var expired = await ModelOfAsync<ExpiredSessionPage, ExpiredSessionPageModel>();
         Assert.Equal("alex@example.org", expired.LoginViewModel.EmailOrUsername);
         await OnMainThreadAsync(() =>
@@ -178,8 +177,7 @@ public class AccountJobTests : RunningApp
         await WaitForPageAsync<ProfilePage>();
         Assert.Equal("Alex-New-42", Store.Users.Single(u => u.Username == "alex").Password);
 
-        Clock.Advance(TimeSpan.FromDays(31));
-        await ChangePasswordAsync("Alex-New-42", "Alex-New-43");
+        await ChangePasswordAsync("Alex-New-42", "Alex-New-43", sessionAge: TimeSpan.FromDays(31));
         expired = await ModelOfAsync<ExpiredSessionPage, ExpiredSessionPageModel>();
         await OnMainThreadAsync(() => expired.LogoutCommand.ExecuteAsync(null));
         await WaitForPageAsync<LoginPage>();
@@ -272,10 +270,13 @@ public class AccountJobTests : RunningApp
         return (ProfilePageModel)(await GoToTabAsync<ProfilePage>(Nalu.Navigation.Absolute().ShellContent<ProfilePageModel>())).BindingContext;
     }
 
-    private async Task ChangePasswordAsync(string current, string password)
+    /// <summary>Changes the password from the profile; the session has grown sessionAge older when the user saves.</summary>
+    private async Task ChangePasswordAsync(string current, string password, TimeSpan sessionAge = default)
     {
         var profile = await OpenProfileAsync();
         await OnMainThreadAsync(() => profile.ChangePasswordCommand.ExecuteAsync(null));
+        await ModelOfAsync<SetupPasswordPage, SetupPasswordPageModel>();
+        Clock.Advance(sessionAge);
         await SetPasswordAsync(password, current);
     }
 

@@ -143,7 +143,7 @@ public class JournalJobTests : RunningApp
         await UntilAsync(() => Store.Entries.Any(e => e.Id == model.JournalId.ToString()));
         Assert.Equal(model.MediaFiles.Select(m => m.Id.ToString()), Store.Entries.Single(e => e.Id == model.JournalId.ToString()).Content.Files);
 
-        App.Services.GetRequiredService<IMessenger>().Send(new MediaManagerShowGalleryMessage(model.MediaFiles[0]));
+        await OnMainThreadAsync(() => App.Services.GetRequiredService<IMessenger>().Send(new MediaManagerShowGalleryMessage(model.MediaFiles[0])));
         var gallery = (MediaGalleryPageModel)(await WaitForPageAsync<MediaGalleryPage>()).BindingContext;
         Assert.Equal(model.MediaFiles[0].Uri, gallery.SelectedImage);
     }

@@ -1,6 +1,6 @@
 // Stands in for DevExpress.Maui.CollectionView's DXCollectionView: it builds one view per item of ItemsSource from
-// ItemTemplate (or the template its selector picks), follows the source's changes, and runs its tap, pull-to-refresh and
-// load-more commands.
+// ItemTemplate (or the template its selector picks), follows the source's changes on the main thread, and runs its
+// tap, pull-to-refresh and load-more commands.
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Input;
@@ -82,7 +82,14 @@ public class DXCollectionView : View
         BuildItemViews();
     }
 
-    private void OnItemsSourceCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e) => BuildItemViews();
+    // A source may change on any thread; the list builds its item views on the main thread, as a view must.
+    private void OnItemsSourceCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        if (Dispatcher.IsDispatchRequired)
+            Dispatcher.Dispatch(BuildItemViews);
+        else
+            BuildItemViews();
+    }
 
     private void BuildItemViews()
     {
