@@ -2,6 +2,8 @@ using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.Messaging;
 using DevExpress.Maui.CollectionView;
 using DevExpress.Maui.Controls;
+using EvneTro.Data;
+using EvneTro.Data.Files;
 using EvneTro.I18n;
 using EvneTro.Messages;
 using EvneTro.PageModels;
@@ -160,6 +162,7 @@ public class JournalJobTests : RunningApp
         SystemUi.GalleryPicks.Add(File(folder, "clip.mp4", 1000));
         await OnMainThreadAsync(() => model.PickMediaCommand.ExecuteAsync(null));
         var media = model.MediaFiles.Single();
+        Assert.Contains(await LocalMediaAsync(), m => m.Id == media.Id);
         await OnMainThreadAsync(() => App.Services.GetRequiredService<IMessenger>().Send(new MediaManagerDeleteMessage(media)));
         Assert.Empty(model.MediaFiles);
         Assert.False(System.IO.File.Exists(media.Uri));
@@ -168,6 +171,13 @@ public class JournalJobTests : RunningApp
         Device.Connectivity.NetworkAccess = NetworkAccess.Internet;
         await UntilAsync(() => Pending().Count == 0);
         Assert.False(Store.Files.ContainsKey(media.Id.ToString()));
+        Assert.DoesNotContain(await LocalMediaAsync(), m => m.Id == media.Id);
+    }
+
+    private async Task<List<LocalMediaEntity>> LocalMediaAsync()
+    {
+        using var unitOfWork = App.Services.GetRequiredService<IUnitOfWorkFactory<CareDbContext>>().Create();
+        return await unitOfWork.ReadAsync(db => db.Query<LocalMediaEntity>());
     }
 
     [Fact]
