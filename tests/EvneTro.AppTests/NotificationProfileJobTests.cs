@@ -247,9 +247,11 @@ public class NotificationProfileJobTests : RunningApp
         await LoginAsync();
         await BackAndForthAsync();
         // The popup waits for the check's answer, then for the next root page: the user moves between the tabs.
+        var until = DateTime.UtcNow.AddSeconds(20);
         for (var tries = 0; !await OnMainThreadAsync(() => DXPopup.Opened.OfType<NewAppVersionPopup>().Any()); tries++)
         {
-            Assert.True(tries < 20, "No new-version popup.");
+            Assert.True(DateTime.UtcNow < until, "No new-version popup.");
+            await Task.Delay(200);
             if (tries % 2 == 0)
                 await GoToTabAsync<ProfilePage, ProfilePageModel>();
             else
