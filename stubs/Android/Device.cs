@@ -76,9 +76,9 @@ public static class SystemUi
     /// <summary>The alert dialogs on the screen, oldest first.</summary>
     public static List<AlertDialogShown> Alerts { get; } = [];
 
-    internal static Task<bool> ShowAlert(string? title, string? message, string? accept, string? cancel)
+    internal static Task<bool> ShowAlert(string? title, string? message, string? accept)
     {
-        var alert = new AlertDialogShown(title, message, accept, cancel);
+        var alert = new AlertDialogShown(title, message, accept);
         lock (Alerts) Alerts.Add(alert);
         return alert.Closed;
     }
@@ -133,14 +133,13 @@ public static class SystemUi
 }
 
 /// <summary>An alert dialog on the screen; a tap on one of its buttons closes it.</summary>
-public sealed class AlertDialogShown(string? title, string? message, string? accept, string? cancel)
+public sealed class AlertDialogShown(string? title, string? message, string? accept)
 {
     readonly TaskCompletionSource<bool> _closed = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
     public string? Title { get; } = title;
     public string? Message { get; } = message;
     public string? Accept { get; } = accept;
-    public string? Cancel { get; } = cancel;
 
     internal Task<bool> Closed => _closed.Task;
 

@@ -101,7 +101,7 @@ namespace Microsoft.Maui.Platform
 
         public object? GetKeyedService(Type serviceType, object? serviceKey) =>
             serviceKey is "Microsoft.Maui.Controls.DisplayAlert" && serviceType == typeof(Func<Page, AlertArguments, Task<bool>>)
-                ? new Func<Page, AlertArguments, Task<bool>>((_, alert) => StandIn.SystemUi.ShowAlert(alert.Title, alert.Message, alert.Accept, alert.Cancel))
+                ? new Func<Page, AlertArguments, Task<bool>>((_, alert) => StandIn.SystemUi.ShowAlert(alert.Title, alert.Message, alert.Accept))
                 : services.GetKeyedService(serviceType, serviceKey);
 
         public object GetRequiredKeyedService(Type serviceType, object? serviceKey) =>

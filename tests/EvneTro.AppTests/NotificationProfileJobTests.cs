@@ -293,7 +293,7 @@ public class NotificationProfileJobTests : RunningApp
         var state = App.Services.GetRequiredService<INotificationState>();
         var poller = new NotificationsPollerForegroundHostedService(state, App.Services.GetRequiredService<IAuthenticationState>(), time);
         await OnMainThreadAsync(() => poller.StartAsync(CancellationToken.None));
-        await UntilAsync(() => state.UnreadNotifications.Count == 0);
+        await UntilAsync(() => !state.UnreadNotifications.IsLoading);
 
         NotifyComment();
         time.Advance(TimeSpan.FromSeconds(30));
