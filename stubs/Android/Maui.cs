@@ -1,7 +1,9 @@
 // Stands in for the Android side of .NET MAUI that net10.0 lacks: MauiApplication, which builds the app when the
 // process starts, MauiAppCompatActivity, whose OnCreate creates the app's window (its content attached) and whose
-// pause, stop, restart and resume tell it of the app leaving and coming back, the alert dialogs that the window's pages
-// show, and the Color-to-Android conversion.
+// pause, stop, restart and resume tell it of the app leaving and coming back, the platform side of the views that the
+// shown pages hold, the alert dialogs that the window's pages show, and the Color-to-Android conversion.
+using System.Collections;
+using System.Collections.Specialized;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
@@ -52,6 +54,9 @@ namespace Microsoft.Maui
                 handler.SetMauiContext(mauiContext);
                 content.Handler = handler;
             }
+
+            if (_window.Content is Shell shell)
+                Platform.ShownViews.Follow(shell, mauiContext);
         }
 
         protected override void OnResume()
@@ -86,6 +91,106 @@ namespace Microsoft.Maui.Platform
     internal sealed class AttachedViewHandler() : Handlers.ViewHandler<IView, object>(new PropertyMapper<IView, Handlers.ViewHandler>())
     {
         protected override object CreatePlatformView() => new();
+    }
+
+    /// <summary>
+    /// The platform side that a phone gives the views of the page it shows: when the shell shows a page, the page and each
+    /// view in it get an empty platform view, and so does each view added later below one that has it; a CollectionView
+    /// gets one that builds its item views.
+    /// </summary>
+    internal static class ShownViews
+    {
+        public static void Follow(Shell shell, IMauiContext mauiContext)
+        {
+            // A page pushed or popped, or a shell item changed, is told by Navigated; a tab of the same item by its page's Appearing.
+            shell.Navigated += (_, _) => Attach(shell.CurrentPage, mauiContext);
+            shell.DescendantAdded += (_, e) =>
+            {
+                if (e.Element is Page page)
+                    page.Appearing += (_, _) => Attach(page, mauiContext);
+                else if (e.Element.Parent is VisualElement { Handler: not null })
+                    Attach(e.Element, mauiContext);
+            };
+            Attach(shell.CurrentPage, mauiContext);
+        }
+
+        private static void Attach(Element? element, IMauiContext mauiContext)
+        {
+            if (element is not VisualElement view)
+                return;
+            if (view.Handler is null)
+            {
+                IViewHandler handler = view is ItemsView ? new ItemsViewHandler() : new AttachedViewHandler();
+                handler.SetMauiContext(mauiContext);
+                view.Handler = handler;
+            }
+
+            foreach (var child in ((IVisualTreeElement)view).GetVisualChildren())
+                Attach(child as Element, mauiContext);
+        }
+    }
+
+    /// <summary>
+    /// A CollectionView's platform side: one item view per item of ItemsSource from ItemTemplate (or the template its
+    /// selector picks), its logical child, rebuilt on the main thread when the source changes.
+    /// </summary>
+    internal sealed class ItemsViewHandler() : Handlers.ViewHandler<ItemsView, object>(ItemsMapper)
+    {
+        private static readonly PropertyMapper<ItemsView, ItemsViewHandler> ItemsMapper = new()
+        {
+            [nameof(ItemsView.ItemsSource)] = (handler, view) => handler.Follow(view.ItemsSource),
+            [nameof(ItemsView.ItemTemplate)] = (handler, _) => handler.BuildItemViews(),
+        };
+
+        private readonly List<Element> _itemViews = [];
+        private IEnumerable? _items;
+
+        protected override object CreatePlatformView() => new();
+
+        protected override void DisconnectHandler(object platformView)
+        {
+            Follow(null);
+            base.DisconnectHandler(platformView);
+        }
+
+        private void Follow(IEnumerable? items)
+        {
+            if (_items is INotifyCollectionChanged oldItems)
+                oldItems.CollectionChanged -= OnItemsChanged;
+            _items = items;
+            if (_items is INotifyCollectionChanged newItems)
+                newItems.CollectionChanged += OnItemsChanged;
+            BuildItemViews();
+        }
+
+        // A source may change on any thread; the item views are built on the main thread, as a view must.
+        private void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (((IElementHandler)this).VirtualView is ItemsView { Dispatcher: { IsDispatchRequired: true } dispatcher })
+                dispatcher.Dispatch(BuildItemViews);
+            else
+                BuildItemViews();
+        }
+
+        private void BuildItemViews()
+        {
+            // The handler's view, unless a build dispatched before the handler was disconnected comes after it.
+            if (((IElementHandler)this).VirtualView is not ItemsView itemsView)
+                return;
+            foreach (var view in _itemViews)
+                itemsView.RemoveLogicalChild(view);
+            _itemViews.Clear();
+
+            foreach (var item in _items?.Cast<object?>().ToList() ?? [])
+            {
+                var template = itemsView.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, itemsView) : itemsView.ItemTemplate;
+                if (template?.CreateContent() is not View view)
+                    continue;
+                view.BindingContext = item;
+                _itemViews.Add(view);
+                itemsView.AddLogicalChild(view);
+            }
+        }
     }
 
     /// <summary>The window's platform side; with it, the window's alert manager finds the phone's alert dialog.</summary>

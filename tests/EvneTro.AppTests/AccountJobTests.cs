@@ -267,7 +267,7 @@ public class AccountJobTests : RunningApp
 
     private async Task<ProfilePageModel> OpenProfileAsync()
     {
-        return (ProfilePageModel)(await GoToTabAsync<ProfilePage>(Nalu.Navigation.Absolute().ShellContent<ProfilePageModel>())).BindingContext;
+        return (ProfilePageModel)(await GoToTabAsync<ProfilePage>()).BindingContext;
     }
 
     /// <summary>Changes the password from the profile; the session has grown sessionAge older when the user saves.</summary>

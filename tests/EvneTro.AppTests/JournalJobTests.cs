@@ -379,7 +379,7 @@ public class JournalJobTests : RunningApp
     private async Task<(JournalPage Page, JournalPageModel Model)> OpenJournalAsync()
     {
         await LoginAsync();
-        var page = await GoToTabAsync<JournalPage>(Navigation.Absolute().ShellContent<JournalPageModel>());
+        var page = await GoToTabAsync<JournalPage>();
         var model = (JournalPageModel)page.BindingContext;
         await UntilAsync(() => model.JournalState.JournalEntries.Count == 2);
         return (page, model);
@@ -431,9 +431,6 @@ public class JournalJobTests : RunningApp
     }
 
     private static Task UntilAsync(Func<bool> condition, int seconds = 15) => UntilAsync<object>(() => condition() ? true : null, seconds);
-
-    private static IEnumerable<T> Views<T>(IVisualTreeElement root) =>
-        root.GetVisualChildren().SelectMany(child => (child is T view ? [view] : Enumerable.Empty<T>()).Concat(Views<T>(child)));
 
     private static string File(string folder, string name, long length)
     {

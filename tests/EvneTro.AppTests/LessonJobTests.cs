@@ -57,7 +57,8 @@ public class LessonJobTests : RunningApp
         await UntilAsync(() => model.BrowseAreasLoaded);
 
         var areas = model.BrowseAreas.OfType<LessonsContentAreaViewModel>().ToList();
-        Assert.Equal(3, Assert.IsType<PendingLessonAreaViewModel>(model.BrowseAreas[0]).Lessons.Count);
+        var pending = Assert.IsType<PendingLessonAreaViewModel>(model.BrowseAreas[0]);
+        Assert.Equal(pending.Lessons, await OnMainThreadAsync(() => ((IVisualTreeElement)Views<CollectionView>(page).Single()).GetVisualChildren().Select(r => ((View)r).BindingContext)));
         Assert.Equal(["Emotional Regulation", "Daily Routines"], areas.Select(a => a.Title));
         Assert.Equal(["Calm Down Corner", "Calm Down Corner", "Naming Feelings"], areas[0].Lessons.Select(l => l.Title).Order());
         Assert.Single(areas[0].Lessons, l => l.IsAssignedByStaff);
@@ -182,21 +183,26 @@ public class LessonJobTests : RunningApp
         Store.Lessons.Single(l => l.Title == "Reading Together").CompletionPercentage = 100;
         var (lessonsPage, lessons) = await OpenLessonsAsync();
         await TapAsync(lessonsPage, lessons.AssignedLessons.TodoLessons.Single(l => l.IsModule));
-        var module = (LessonsWithinModulePageModel)(await WaitForPageAsync<LessonsWithinModulePage>()).BindingContext;
+        var modulePage = await WaitForPageAsync<LessonsWithinModulePage>();
+        var module = (LessonsWithinModulePageModel)modulePage.BindingContext;
         await UntilAsync(() => !module.IsLoading);
         Assert.Equal(("Bedtime Module", "2 lessons"), (module.Title, module.ModuleText));
         Assert.Equal([false, true], module.Lessons.Select(l => l.IsCompleted));
+        var rows = await OnMainThreadAsync(() => ((IVisualTreeElement)Views<CollectionView>(modulePage).Single()).GetVisualChildren().Cast<View>().ToList());
+        Assert.Equal(module.Lessons, rows.Select(r => r.BindingContext));
 
-        var (_, lesson) = await OpenLessonAsync(() => module.GoToLessonCommand.ExecuteAsync(module.Lessons[0]));
+        var (_, lesson) = await OpenLessonAsync(() => RunAsync(() => Tap(rows[0])));
         await OnMainThreadAsync(() => lesson.NextBtnClickCommand.ExecuteAsync(null));
         await OnMainThreadAsync(() => lesson.NextBtnClickCommand.ExecuteAsync(null));
-        var complete = (LessonCompletePageModel)(await WaitForPageAsync<LessonCompletePage>()).BindingContext;
+        var completePage = await WaitForPageAsync<LessonCompletePage>();
+        var complete = (LessonCompletePageModel)completePage.BindingContext;
         Assert.Equal("Reading Together", complete.NextLessonTitle);
         Assert.True(module.Lessons[0].IsCompleted);
         Assert.Equal(100, lessons.AssignedLessons.CompletedLessons.Single(l => l.IsModule).CompletionPercentage);
 
-        var (_, next) = await OpenLessonAsync(() => complete.GoToNextLessonInModuleCommand.ExecuteAsync(null));
-        Assert.Equal("Reading Together", next.Lesson.Title);
+        var next = Views<View>(completePage).Single(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => t.Command == complete.GoToNextLessonInModuleCommand));
+        var (_, nextLesson) = await OpenLessonAsync(() => RunAsync(() => Tap(next)));
+        Assert.Equal("Reading Together", nextLesson.Lesson.Title);
     }
 
     [Fact]
@@ -243,14 +249,11 @@ public class LessonJobTests : RunningApp
     private async Task<(LessonsPage Page, LessonsPageModel Model)> OpenLessonsAsync()
     {
         await LoginAsync();
-        var page = await GoToTabAsync<LessonsPage>(Navigation.Absolute().ShellContent<LessonsPageModel>().WithIntent(LessonTab.ToDo));
+        var page = await GoToTabAsync<LessonsPage>();
         var model = (LessonsPageModel)page.BindingContext;
         await UntilAsync(() => model.AssignedLessons.IsInitialized);
         return (page, model);
     }
-
-    private static IEnumerable<T> Views<T>(IVisualTreeElement root) =>
-        root.GetVisualChildren().SelectMany(c => (c is T t ? [t] : Enumerable.Empty<T>()).Concat(Views<T>(c)));
 
     private Task TapAsync(LessonsPage page, LessonViewModel lesson) =>
         RunAsync(() => Views<TouchArea>(Views<LessonItem>(page).First(i => i.BindingContext == lesson)).Single().SendClicked());

@@ -353,7 +353,7 @@ public class NotificationProfileJobTests : RunningApp
 
     private async Task<TModel> GoToTabAsync<TPage, TModel>() where TPage : Page where TModel : class
     {
-        return (TModel)(await GoToTabAsync<TPage>(Navigation.Absolute().ShellContent<TModel>())).BindingContext;
+        return (TModel)(await GoToTabAsync<TPage>()).BindingContext;
     }
 
     private async Task UntilAsync(Func<bool> condition)

@@ -3,6 +3,7 @@ using Android.Runtime;
 using CareApi;
 using DevExpress.Maui.Controls;
 using EvneTro;
+using EvneTro.Controls;
 using EvneTro.PageModels.Login;
 using EvneTro.Pages;
 using Microsoft.AspNetCore.Builder;
@@ -119,14 +120,18 @@ public abstract class RunningApp : IAsyncLifetime
     }
 
     /// <summary>
-    /// Goes to a tab as a tap on it does, and waits for its page. The tap is repeated while the start-up's own navigation
-    /// to the home tab may still be finishing, as a user taps again.
+    /// Taps the tab of TPage on the tab bar of the page shown, and waits for its page. The tap is repeated while the
+    /// start-up's own navigation to the home tab may still be finishing, as a user taps again.
     /// </summary>
-    protected async Task<TPage> GoToTabAsync<TPage>(Nalu.INavigationInfo tab) where TPage : Page
+    protected async Task<TPage> GoToTabAsync<TPage>() where TPage : Page
     {
         for (var tries = 0; ; tries++)
         {
-            await OnMainThreadAsync(() => App.Services.GetRequiredService<Nalu.INavigationService>().GoToAsync(tab));
+            await OnMainThreadAsync(() =>
+            {
+                var bar = Views<ShellNavigationBar>(Shell.Current.CurrentPage).Single();
+                Tap(bar.Children.OfType<View>().Single(tab => Nalu.Navigation.GetPageType((ShellContent)tab.BindingContext) == typeof(TPage)));
+            });
             for (var until = DateTime.UtcNow.AddSeconds(5); DateTime.UtcNow < until; await Task.Delay(50))
             {
                 if (await OnMainThreadAsync(() => Shell.Current?.CurrentPage) is TPage shown)
@@ -136,6 +141,17 @@ public abstract class RunningApp : IAsyncLifetime
             Assert.True(tries < 3, $"{typeof(TPage).Name} not shown.");
         }
     }
+
+    /// <summary>The user's tap on a view: its tap gesture runs its command.</summary>
+    protected static void Tap(View view)
+    {
+        var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().Single();
+        if (tap.Command?.CanExecute(tap.CommandParameter) == true)
+            tap.Command.Execute(tap.CommandParameter);
+    }
+
+    protected static IEnumerable<T> Views<T>(IVisualTreeElement root) =>
+        root.GetVisualChildren().SelectMany(child => (child is T view ? [view] : Enumerable.Empty<T>()).Concat(Views<T>(child)));
 
     /// <summary>Leaves the app as the home button does: the activity is paused and stopped (App.OnSleep).</summary>
     protected Task SendToBackgroundAsync() => OnMainThreadAsync(() =>
