@@ -1,4 +1,5 @@
-// Stands in for Nalu.Maui.Navigation: a Shell that shows its root page, with its intent, once it is placed in a window.
+// Stands in for Nalu.Maui.Navigation: a Shell that shows its root page, with its intent, once it is placed in a window,
+// and sends its own back navigation (the back arrow, the back key) through the navigation service.
 namespace Nalu;
 
 public abstract class NaluShell : Shell
@@ -26,5 +27,21 @@ public abstract class NaluShell : Shell
         _started = true;
         var root = new AbsoluteNavigation { new NavigationSegment { SegmentName = _rootPageType.Name, Type = _rootPageType } };
         _ = _navigationService.GoToAsync(root.WithIntent(_rootIntent));
+    }
+
+    protected override void OnNavigating(ShellNavigatingEventArgs args)
+    {
+        base.OnNavigating(args);
+
+        // A pop that the navigation service did not start is the shell's own back (the shell calls a pop to the first page
+        // a pop to root): it leaves as Navigation.Relative().Pop() does, with its guards and disappearing calls.
+        if (args.Source is not (ShellNavigationSource.Pop or ShellNavigationSource.PopToRoot) || _navigationService.IsPopping || !args.CanCancel)
+            return;
+        args.Cancel();
+        var back = Nalu.Navigation.Relative();
+        var pops = args.Source == ShellNavigationSource.Pop ? 1 : CurrentItem.CurrentItem.Navigation.NavigationStack.Count - 1;
+        for (var i = 0; i < pops; i++)
+            back.Pop();
+        _ = _navigationService.GoToAsync(back);
     }
 }

@@ -12,6 +12,9 @@ internal sealed class NavigationService(IServiceProvider services, NavigationMap
 
     internal void Attach(NaluShell shell) => _shell = shell;
 
+    /// <summary>True while the service pops a page, so that the shell lets its pop through.</summary>
+    internal bool IsPopping { get; private set; }
+
     public async Task<bool> GoToAsync(INavigationInfo navigation)
     {
         var shell = _shell ?? throw new InvalidOperationException("No NaluShell has been created.");
@@ -57,7 +60,7 @@ internal sealed class NavigationService(IServiceProvider services, NavigationMap
 
         foreach (var page in Enumerable.Reverse(popping))
         {
-            await shell.CurrentItem!.CurrentItem.Navigation.PopAsync(false);
+            await PopAsync(() => shell.CurrentItem!.CurrentItem.Navigation.PopAsync(false));
             Release(page);
         }
 
@@ -78,7 +81,7 @@ internal sealed class NavigationService(IServiceProvider services, NavigationMap
                 if (page.Parent is ShellContent content)
                     content.Content = null;
                 else
-                    await ((ShellSection)page.Parent).Navigation.PopToRootAsync(false);
+                    await PopAsync(() => ((ShellSection)page.Parent).Navigation.PopToRootAsync(false));
                 Release(page);
             }
 
@@ -100,6 +103,20 @@ internal sealed class NavigationService(IServiceProvider services, NavigationMap
         if (!intentDelivered)
             throw new InvalidOperationException($"{shell.CurrentPage?.BindingContext?.GetType().Name} takes no intent of type {navigation.Intent!.GetType().Name}.");
         return true;
+    }
+
+    /// <summary>Runs a pop of the service's own, which the shell lets through.</summary>
+    private async Task PopAsync(Func<Task> pop)
+    {
+        IsPopping = true;
+        try
+        {
+            await pop();
+        }
+        finally
+        {
+            IsPopping = false;
+        }
     }
 
     private ShellContent FindShellContent(Shell shell, NavigationSegment segment)

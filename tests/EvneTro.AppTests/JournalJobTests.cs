@@ -68,7 +68,9 @@ public class JournalJobTests : RunningApp
         await UntilAsync(() => Store.Entries.Any(e => e.Id == id));
 
         await OnMainThreadAsync(() => model.Body = "We fed the ducks and ran.");
-        await LeaveAsync<JournalPage>();
+        // Left by the navigation bar's back arrow.
+        await OnMainThreadAsync(() => Shell.Current.Navigation.PopAsync());
+        await WaitForPageAsync<JournalPage>();
         await UntilAsync(() => Store.Entries.Single(e => e.Id == id).Content.Body == "We fed the ducks and ran.");
     }
 

@@ -167,6 +167,8 @@ public class LessonJobTests : RunningApp
         Assert.Equal("Calm Down Corner", complete.LessonTitle);
         Assert.Null(complete.NextLessonTitle);
         Assert.Equal(CalmCorner, lessons.AssignedLessons.CompletedLessons.Single().Id.ToString());
+        // The page keeps the back key: only its buttons leave it.
+        Assert.IsType<LessonCompletePage>(await OnMainThreadAsync(() => Shell.Current.SendBackButtonPressed() ? Shell.Current.CurrentPage : null));
 
         await OnMainThreadAsync(() => complete.CreateNewJournalCommand.ExecuteAsync(null));
         var entry = (JournalEntryPageModel)(await WaitForPageAsync<JournalEntryPage>()).BindingContext;
@@ -215,7 +217,8 @@ public class LessonJobTests : RunningApp
         await BringToForegroundAsync();
         await UntilAsync(() => Store.Activities.Count == 1);
 
-        await OnMainThreadAsync(() => App.Services.GetRequiredService<INavigationService>().GoToAsync(Navigation.Relative().Pop()));
+        await RunAsync(() => Assert.True(Shell.Current.SendBackButtonPressed()));
+        await WaitForPageAsync<LessonsPage>();
         await UntilAsync(() => Store.Activities.Count == 2);
         Assert.All(Store.Activities, a => Assert.Equal((CalmCorner, "completed"), ((string?)a["taskId"], (string?)a["taskStatus"])));
     }
