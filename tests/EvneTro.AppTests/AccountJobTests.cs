@@ -145,7 +145,7 @@ public class AccountJobTests : RunningApp
     }
 
     [Fact]
-    public async Task LogoutClearsTheTokensAndTheNextUserDoesNotSeeThePreviousJournal()
+    public async Task LogoutClearsTheTokensAndTheNextUserSeesOnlyTheirOwnJournal()
     {
         await LoginAsync();
         var journal = App.Services.GetRequiredService<IJournalState>().JournalEntries;
@@ -158,6 +158,13 @@ public class AccountJobTests : RunningApp
         Store.Users.Single(u => u.Username == "casey.m").Email = "casey@example.org";
         await LoginAsync("casey.m", "Onboard123");
         Assert.Empty(App.Services.GetRequiredService<IJournalState>().JournalEntries);
+
+        // Back to the first user: the whole of their journal downloads again, not only what changed since the last download.
+        profile = await OpenProfileAsync();
+        await OnMainThreadAsync(() => profile.LogoutCommand.ExecuteAsync(null));
+        await WaitForPageAsync<LoginPage>();
+        await LoginAsync();
+        Assert.Equal(2, App.Services.GetRequiredService<IJournalState>().JournalEntries.Count);
     }
 
     [Fact]

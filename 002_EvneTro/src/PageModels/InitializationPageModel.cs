@@ -177,6 +177,9 @@ public sealed partial class InitializationPageModel : ObservableObject,
             if (loginId != string.Empty)
             {
                 await TruncateTablesAsync();
+                // With the tables empty, the journal's download and sync ask for all of the new user's entries.
+                _localStorage.Remove("LastUpdatedTime");
+                _localStorage.Remove("JournalSyncDate");
             }
 
             _localStorage.Set("LoginId", currentUser.Id);
