@@ -156,6 +156,7 @@ public class NotificationProfileJobTests : RunningApp
         var profile = await GoToTabAsync<ProfilePage, ProfilePageModel>();
         await OnMainThreadAsync(() => profile.EditProfileCommand.ExecuteAsync(null));
         var model = (EditProfilePageModel)(await WaitForPageAsync<EditProfilePage>()).BindingContext;
+        Assert.Equal((true, Texts.TheyThem), (model.SaveCommand.CanExecute(null), model.Pronouns[model.SelectedPronounIndex]));
 
         await OnMainThreadAsync(() =>
         {
@@ -182,7 +183,7 @@ public class NotificationProfileJobTests : RunningApp
         Assert.False(await leaving);
         await UntilAsync(() => !model.IsLoading);
         var alex = Store.Users.Single(u => u.Id == Alex);
-        Assert.Equal(("Alexis", "alexis@example.org", "5550100123"), (alex.FirstName, alex.Email, alex.PhoneNumber));
+        Assert.Equal(("Alexis", "Rivera", "alexis@example.org", "5550100123", Texts.TheyThem), (alex.FirstName, alex.LastName, alex.Email, alex.PhoneNumber, alex.Pronoun));
 
         AndroidDevice.UserGrants.Add("android.permission.READ_MEDIA_IMAGES");
         var picture = Path.Combine(Device.DataFolder, "me.png");
