@@ -43,27 +43,3 @@ public class CareDbContext(DbContextOptions<CareDbContext> options) : Synchroniz
         id => id.ToString(),
         value => ObjectId.Parse(value));
 }
-
-public class CareDbContextOptionsConfigurator : IDbContextOptionsConfigurator<CareDbContext>
-{
-    public void Configure(DbContextOptionsBuilder optionsBuilder)
-    {
-        // The bundle brings SQLite3 Multiple Ciphers, the engine that also opens the local
-        // storage's password-protected file.
-        SQLitePCL.Batteries_V2.Init();
-        optionsBuilder.UseSqlite($"Data Source={Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "care.db")}");
-    }
-}
-
-/// <summary>
-/// The schema ships with the model: a missing database is created from it at startup.
-/// </summary>
-public class CareDbContextMigrator(IDbContextFactory<CareDbContext> dbContextFactory) : IAppDbContextMigrator
-{
-    public async Task MigrateAsync()
-    {
-        await using var dbContext = await dbContextFactory.CreateDbContextAsync();
-        await dbContext.Database.EnsureCreatedAsync();
-    }
-}

@@ -1,15 +1,8 @@
 using System.Net;
 using IxtaTra.Client.Clients;
 using IxtaTra.Client.Exceptions;
-using MongoDB.Bson;
 
 namespace EvneTro.Services;
-
-/// <summary>
-/// Marks one notification read, or unread again when Read is false.
-/// </summary>
-[DeferredInvocationType("MarkNotification")]
-public record MarkNotificationInvocation(ObjectId NotificationId, bool Read);
 
 /// <summary>
 /// Replays queued read/unread marks with the same outcome rules as the journal procedures.

@@ -2,8 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 
 namespace EvneTro.ViewModels;
 
-public delegate Task<IEnumerable<T>> RemoteCollectionGetterAsync<T>();
-
 /// <summary>
 /// A list filled page by page from a remote source. The getter receives the offset, the page size
 /// and the last item held, and a page shorter than the page size ends the list.

@@ -9,5 +9,3 @@ public class CreateMultipartUploadResponse
     public required string FileName { get; set; }
     public required IReadOnlyList<MultipartUploadPart> Parts { get; set; }
 }
-
-public record MultipartUploadPart(int PartNumber, string Url);

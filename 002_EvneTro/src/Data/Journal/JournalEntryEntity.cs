@@ -21,12 +21,3 @@ public class JournalEntryEntity
     public TemplateFeedbackEntity? TemplateFeedback { get; set; }
     public int CommentCount { get; set; }
 }
-
-public class ContentEntity
-{
-    public DateTime? UpdatedAt { get; set; }
-    public required string Title { get; set; }
-    public string? Body { get; set; }
-    public List<ObjectId>? Files { get; set; }
-    public List<ObjectId>? Tags { get; set; }
-}

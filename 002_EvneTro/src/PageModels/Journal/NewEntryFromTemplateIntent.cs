@@ -1,6 +1,4 @@
 using IxtaTra.Client.Models.Journal;
-using EvneTro.Models.Journal;
-using MongoDB.Bson;
 
 namespace EvneTro.PageModels.Journal;
 
@@ -8,17 +6,3 @@ namespace EvneTro.PageModels.Journal;
 /// A new journal entry built from a suggestion or check-in template.
 /// </summary>
 public sealed record NewEntryFromTemplateIntent(JournalTemplate JournalTemplate);
-
-public static class JournalEntryIntentExtensions
-{
-    /// <summary>
-    /// An empty id opens a blank entry; any other id an entry already saved.
-    /// </summary>
-    public static JournalEntrySaveStatus GetJournalEntryType(this LoadEntryIntent intent) =>
-        intent.JournalEntryId == ObjectId.Empty ? JournalEntrySaveStatus.EmptyTemplate : JournalEntrySaveStatus.Saved;
-
-    public static JournalEntrySaveStatus GetJournalEntryType(this NewEntryFromTemplateIntent intent) =>
-        intent.JournalTemplate.Type == TemplateType.Suggestion
-            ? JournalEntrySaveStatus.SuggestionTemplate
-            : JournalEntrySaveStatus.CheckinTemplate;
-}

@@ -6,7 +6,3 @@ namespace EvneTro.Messages;
 /// Sent by the media templates when a file is deleted, opened in the gallery or selected there.
 /// </summary>
 public sealed record MediaManagerDeleteMessage(MediaViewModel Value);
-
-public sealed record MediaManagerShowGalleryMessage(MediaViewModel Value);
-
-public sealed record MediaManagerSelectMediaFileMessage(MediaViewModel Value);

@@ -8,9 +8,3 @@ public sealed class GetContentAreasLessonsResponse
 {
     public required IReadOnlyList<ContentAreaWithLessons> ContentAreas { get; set; }
 }
-
-[ExcludeFromCodeCoverage]
-public sealed class GetContentAreaLessonsResponse
-{
-    public required IReadOnlyList<ContentAreaLesson> Lessons { get; set; }
-}

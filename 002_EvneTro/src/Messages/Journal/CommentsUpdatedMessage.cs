@@ -1,11 +1,6 @@
 namespace EvneTro.Messages.Journal;
 
 /// <summary>
-/// Carries no data: receivers re-read the check-in options.
-/// </summary>
-public sealed record CheckinOptionChangedMessage;
-
-/// <summary>
 /// Carries no data: receivers re-read the comment count.
 /// </summary>
 public sealed record CommentsUpdatedMessage;

@@ -1,0 +1,3 @@
+namespace IxtaTra.Client.Responses.File;
+
+public record MultipartUploadPart(int PartNumber, string Url);

@@ -1,0 +1,8 @@
+using Microsoft.EntityFrameworkCore;
+
+namespace EvneTro.Data;
+
+public interface IDbContextSynchronizer<TDbContext> : IDbContextSynchronizer
+    where TDbContext : DbContext
+{
+}

@@ -1,0 +1,5 @@
+using EvneTro.ViewModels;
+
+namespace EvneTro.Messages;
+
+public sealed record MediaManagerSelectMediaFileMessage(MediaViewModel Value);

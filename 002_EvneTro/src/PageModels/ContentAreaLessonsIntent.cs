@@ -1,0 +1,3 @@
+namespace EvneTro.PageModels;
+
+public sealed record ContentAreaLessonsIntent(string AreaId, string AreaTitle);

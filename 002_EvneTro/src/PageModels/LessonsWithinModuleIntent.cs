@@ -1,0 +1,5 @@
+using MongoDB.Bson;
+
+namespace EvneTro.PageModels;
+
+public sealed record LessonsWithinModuleIntent(ObjectId ModuleId, string Title);

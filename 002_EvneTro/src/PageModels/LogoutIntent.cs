@@ -1,0 +1,3 @@
+namespace EvneTro.PageModels;
+
+public sealed record LogoutIntent;

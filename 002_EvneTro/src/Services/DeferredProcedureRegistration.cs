@@ -1,0 +1,6 @@
+using EvneTro.Data.DeferredInvocations;
+
+namespace EvneTro.Services;
+
+internal sealed record DeferredProcedureRegistration(
+        Func<DeferredProcedures, DeferredInvocationEntity, CancellationToken, Task<IDeferredInvocationResult>> InvokeAsync);

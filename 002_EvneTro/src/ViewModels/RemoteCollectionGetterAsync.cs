@@ -1,0 +1,3 @@
+namespace EvneTro.ViewModels;
+
+public delegate Task<IEnumerable<T>> RemoteCollectionGetterAsync<T>();
