@@ -33,8 +33,8 @@ public abstract class NaluShell : Shell
     {
         base.OnNavigating(args);
 
-        // A pop that the navigation service did not start is the shell's own back (the shell calls a pop to the first page
-        // a pop to root): it leaves as Navigation.Relative().Pop() does, with its guards and disappearing calls.
+        // A pop that the navigation service did not start is the shell's own back (a pop back to the first page comes as
+        // PopToRoot): it leaves as Navigation.Relative().Pop() does, with its guards and disappearing calls.
         if (args.Source is not (ShellNavigationSource.Pop or ShellNavigationSource.PopToRoot) || _navigationService.IsPopping || !args.CanCancel)
             return;
         args.Cancel();
