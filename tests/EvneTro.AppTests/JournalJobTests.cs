@@ -397,7 +397,7 @@ public class JournalJobTests : RunningApp
 
     private Task PullToRefreshAsync(JournalPage page, JournalPageModel model) => OnMainThreadAsync(() =>
     {
-        Views<DXCollectionView>(page).Single(l => l.ItemsSource == model.JournalState.JournalEntries).SendPullToRefresh();
+        page.GetVisualTreeDescendants().OfType<DXCollectionView>().Single(l => l.ItemsSource == model.JournalState.JournalEntries).SendPullToRefresh();
         return Task.CompletedTask;
     });
 

@@ -38,12 +38,12 @@ public class LessonJobTests : RunningApp
         var (page, model) = await OpenLessonsAsync();
 
         Assert.Equal([CalmCorner, BedtimeModule], model.AssignedLessons.TodoLessons.Select(l => l.Id.ToString()).Order());
-        var calm = Views<LessonItem>(page).First(i => i.BindingContext == model.AssignedLessons.TodoLessons.Single(l => l.Id.ToString() == CalmCorner));
-        Assert.Contains(Views<Label>(Views<LessonProgressBar>(calm).Single()), l => l.Text == "50%");
+        var calm = page.GetVisualTreeDescendants().OfType<LessonItem>().First(i => i.BindingContext == model.AssignedLessons.TodoLessons.Single(l => l.Id.ToString() == CalmCorner));
+        Assert.Contains(calm.GetVisualTreeDescendants().OfType<LessonProgressBar>().Single().GetVisualTreeDescendants().OfType<Label>(), l => l.Text == "50%");
         Assert.Empty(model.AssignedLessons.CompletedLessons);
 
         Store.Lessons.Single(l => l.Id == BedtimeModule).FirstCompletedDate = DateTime.UtcNow;
-        await RunAsync(() => Views<DXCollectionView>(page).First(l => l.ItemsSource == model.AssignedLessons.TodoLessons).SendPullToRefresh());
+        await RunAsync(() => page.GetVisualTreeDescendants().OfType<DXCollectionView>().First(l => l.ItemsSource == model.AssignedLessons.TodoLessons).SendPullToRefresh());
 
         await UntilAsync(() => model.AssignedLessons.CompletedLessons.Count == 1);
         Assert.Equal(BedtimeModule, model.AssignedLessons.CompletedLessons.Single().Id.ToString());
@@ -53,19 +53,19 @@ public class LessonJobTests : RunningApp
     public async Task BrowseListsTheAreasAndViewAllOpensOneArea()
     {
         var (page, model) = await OpenLessonsAsync();
-        await RunAsync(() => Views<TabView>(page).First().SelectedItemIndex = 1);
+        await RunAsync(() => page.GetVisualTreeDescendants().OfType<TabView>().First().SelectedItemIndex = 1);
         await UntilAsync(() => model.BrowseAreasLoaded);
 
         var areas = model.BrowseAreas.OfType<LessonsContentAreaViewModel>().ToList();
         var pending = Assert.IsType<PendingLessonAreaViewModel>(model.BrowseAreas[0]);
-        Assert.Equal(pending.Lessons, await OnMainThreadAsync(() => ((IVisualTreeElement)Views<CollectionView>(page).Single()).GetVisualChildren().Select(r => ((View)r).BindingContext)));
+        Assert.Equal(pending.Lessons, await OnMainThreadAsync(() => ((IVisualTreeElement)page.GetVisualTreeDescendants().OfType<CollectionView>().Single()).GetVisualChildren().Select(r => ((View)r).BindingContext)));
         Assert.Equal(["Emotional Regulation", "Daily Routines"], areas.Select(a => a.Title));
         Assert.Equal(["Calm Down Corner", "Calm Down Corner", "Naming Feelings"], areas[0].Lessons.Select(l => l.Title).Order());
         Assert.Single(areas[0].Lessons, l => l.IsAssignedByStaff);
 
         await RunAsync(() =>
         {
-            var viewAll = Views<Label>(page).First(l => l.Text == Texts.ViewAll && l.BindingContext == areas[1]).GestureRecognizers.OfType<TapGestureRecognizer>().Single();
+            var viewAll = page.GetVisualTreeDescendants().OfType<Label>().First(l => l.Text == Texts.ViewAll && l.BindingContext == areas[1]).GestureRecognizers.OfType<TapGestureRecognizer>().Single();
             viewAll.Command.Execute(viewAll.CommandParameter);
         });
         var area = (ContentAreaLessonsPageModel)(await WaitForPageAsync<ContentAreaLessonsPage>()).BindingContext;
@@ -83,7 +83,7 @@ public class LessonJobTests : RunningApp
         }
         var (page, model) = await OpenLessonsAsync();
         var search = model.LessonSearch;
-        var results = Views<DXCollectionView>(page).Single(l => l.ItemsSource == search.SearchLessonResults);
+        var results = page.GetVisualTreeDescendants().OfType<DXCollectionView>().Single(l => l.ItemsSource == search.SearchLessonResults);
 
         await SearchAsync(search, "routine");
         Assert.Equal(15, search.SearchLessonResults.Count);
@@ -104,10 +104,10 @@ public class LessonJobTests : RunningApp
         var (page, model) = await OpenLessonsAsync();
         await SearchAsync(model.LessonSearch, "morning");
         var found = model.LessonSearch.SearchLessonResults.Single();
-        await RunAsync(() => Views<TouchArea>(Views<LessonSearchResultItem>(page).Single()).Single().SendClicked());
+        await RunAsync(() => page.GetVisualTreeDescendants().OfType<LessonSearchResultItem>().Single().GetVisualTreeDescendants().OfType<TouchArea>().Single().SendClicked());
         Assert.True(model.IsAssignmentPopupOpen);
 
-        var start = Views<DXButton>(Views<LessonAssignmentPopup>(page).Single()).Single(b => b.Command == model.GoToLessonCommand);
+        var start = page.GetVisualTreeDescendants().OfType<LessonAssignmentPopup>().Single().GetVisualTreeDescendants().OfType<DXButton>().Single(b => b.Command == model.GoToLessonCommand);
         var (_, lesson) = await OpenLessonAsync(() => RunAsync(start.SendClicked));
 
         var copy = Store.Lessons.Single(l => l.DuplicatedFromId == "64c000000000000000000002");
@@ -190,7 +190,7 @@ public class LessonJobTests : RunningApp
         await UntilAsync(() => !module.IsLoading);
         Assert.Equal(("Bedtime Module", "2 lessons"), (module.Title, module.ModuleText));
         Assert.Equal([false, true], module.Lessons.Select(l => l.IsCompleted));
-        var rows = await OnMainThreadAsync(() => ((IVisualTreeElement)Views<CollectionView>(modulePage).Single()).GetVisualChildren().Cast<View>().ToList());
+        var rows = await OnMainThreadAsync(() => ((IVisualTreeElement)modulePage.GetVisualTreeDescendants().OfType<CollectionView>().Single()).GetVisualChildren().Cast<View>().ToList());
         Assert.Equal(module.Lessons, rows.Select(r => r.BindingContext));
 
         var (_, lesson) = await OpenLessonAsync(() => RunAsync(() => Tap(rows[0])));
@@ -202,7 +202,7 @@ public class LessonJobTests : RunningApp
         Assert.True(module.Lessons[0].IsCompleted);
         Assert.Equal(100, lessons.AssignedLessons.CompletedLessons.Single(l => l.IsModule).CompletionPercentage);
 
-        var next = Views<View>(completePage).Single(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => t.Command == complete.GoToNextLessonInModuleCommand));
+        var next = completePage.GetVisualTreeDescendants().OfType<View>().Single(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => t.Command == complete.GoToNextLessonInModuleCommand));
         var (_, nextLesson) = await OpenLessonAsync(() => RunAsync(() => Tap(next)));
         Assert.Equal("Reading Together", nextLesson.Lesson.Title);
     }
@@ -242,11 +242,11 @@ public class LessonJobTests : RunningApp
             _ => $"{source}",
         };
 
-        return Views<AudioPlayer>(page).Concat<View>(Views<VideoPlayer>(page)).FirstOrDefault() is { } player
-            ? $"{(player is AudioPlayer ? "audio" : "video")} {File(Views<MediaElement>(player).Single().Source)}"
-            : Views<Image>(page).FirstOrDefault(i => i.AutomationId == "LessonPageStepImage") is { } image
+        return page.GetVisualTreeDescendants().OfType<AudioPlayer>().Concat<View>(page.GetVisualTreeDescendants().OfType<VideoPlayer>()).FirstOrDefault() is { } player
+            ? $"{(player is AudioPlayer ? "audio" : "video")} {File(player.GetVisualTreeDescendants().OfType<MediaElement>().Single().Source)}"
+            : page.GetVisualTreeDescendants().OfType<Image>().FirstOrDefault(i => i.AutomationId == "LessonPageStepImage") is { } image
                 ? $"image {File(image.Source)}"
-                : $"text {Views<Label>(page).Single(l => l.AutomationId == "LessonPageStepText").FormattedText}";
+                : $"text {page.GetVisualTreeDescendants().OfType<Label>().Single(l => l.AutomationId == "LessonPageStepText").FormattedText}";
     });
 
     private async Task<(LessonsPage Page, LessonsPageModel Model)> OpenLessonsAsync()
@@ -259,7 +259,7 @@ public class LessonJobTests : RunningApp
     }
 
     private Task TapAsync(LessonsPage page, LessonViewModel lesson) =>
-        RunAsync(() => Views<TouchArea>(Views<LessonItem>(page).First(i => i.BindingContext == lesson)).Single().SendClicked());
+        RunAsync(() => page.GetVisualTreeDescendants().OfType<LessonItem>().First(i => i.BindingContext == lesson).GetVisualTreeDescendants().OfType<TouchArea>().Single().SendClicked());
 
     private Task SearchAsync(ILessonSearchViewModel search, string term) => OnMainThreadAsync(() =>
     {

@@ -129,7 +129,7 @@ public abstract class RunningApp : IAsyncLifetime
         {
             await OnMainThreadAsync(() =>
             {
-                var bar = Views<ShellNavigationBar>(Shell.Current.CurrentPage).Single();
+                var bar = Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<ShellNavigationBar>().Single();
                 Tap(bar.Children.OfType<View>().Single(tab => Nalu.Navigation.GetPageType((ShellContent)tab.BindingContext) == typeof(TPage)));
             });
             for (var until = DateTime.UtcNow.AddSeconds(5); DateTime.UtcNow < until; await Task.Delay(50))
@@ -149,9 +149,6 @@ public abstract class RunningApp : IAsyncLifetime
         if (tap.Command?.CanExecute(tap.CommandParameter) == true)
             tap.Command.Execute(tap.CommandParameter);
     }
-
-    protected static IEnumerable<T> Views<T>(IVisualTreeElement root) =>
-        root.GetVisualChildren().SelectMany(child => (child is T view ? [view] : Enumerable.Empty<T>()).Concat(Views<T>(child)));
 
     /// <summary>Leaves the app as the home button does: the activity is paused and stopped (App.OnSleep).</summary>
     protected Task SendToBackgroundAsync() => OnMainThreadAsync(() =>
