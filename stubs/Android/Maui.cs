@@ -1,7 +1,7 @@
 // Stands in for the Android side of .NET MAUI that net10.0 lacks: MauiApplication, which builds the app when the
 // process starts, MauiAppCompatActivity, whose OnCreate creates the app's window (its content attached) and whose
 // pause, stop, restart and resume tell it of the app leaving and coming back, the platform side of the views that the
-// shown pages hold, the alert dialogs that the window's pages show, and the Color-to-Android conversion.
+// shown pages hold and their focus, the alert dialogs that the window's pages show, and the Color-to-Android conversion.
 using System.Collections;
 using System.Collections.Specialized;
 using Microsoft.Extensions.DependencyInjection;
@@ -88,9 +88,36 @@ namespace Microsoft.Maui
 namespace Microsoft.Maui.Platform
 {
     /// <summary>The platform view that the window's content gets on a phone; here an empty one, so the content counts as attached.</summary>
-    internal sealed class AttachedViewHandler() : Handlers.ViewHandler<IView, object>(new PropertyMapper<IView, Handlers.ViewHandler>())
+    internal sealed class AttachedViewHandler() : Handlers.ViewHandler<IView, object>(new PropertyMapper<IView, Handlers.ViewHandler>(), PlatformFocus.Commands)
     {
         protected override object CreatePlatformView() => new();
+    }
+
+    /// <summary>
+    /// The phone's focus, which one view of the window holds: a view asked to take it gets it, and is told so (its
+    /// IsFocused, Focused), the view that held it loses it (Unfocused), and a view asked to give it up does.
+    /// </summary>
+    internal static class PlatformFocus
+    {
+        private static IView? s_focused;
+
+        public static readonly CommandMapper<IView, IViewHandler> Commands = new(Handlers.ViewHandler.ViewCommandMapper)
+        {
+            [nameof(IView.Focus)] = (_, view, args) =>
+            {
+                if (s_focused is not null && s_focused != view)
+                    s_focused.IsFocused = false;
+                s_focused = view;
+                view.IsFocused = true;
+                ((FocusRequest)args!).TrySetResult(true);
+            },
+            [nameof(IView.Unfocus)] = (_, view, _) =>
+            {
+                if (s_focused == view)
+                    s_focused = null;
+                view.IsFocused = false;
+            },
+        };
     }
 
     /// <summary>
@@ -134,7 +161,7 @@ namespace Microsoft.Maui.Platform
     /// A CollectionView's platform side: one item view per item of ItemsSource from ItemTemplate (or the template its
     /// selector picks), its logical child, rebuilt on the main thread when the source changes.
     /// </summary>
-    internal sealed class ItemsViewHandler() : Handlers.ViewHandler<ItemsView, object>(ItemsMapper)
+    internal sealed class ItemsViewHandler() : Handlers.ViewHandler<ItemsView, object>(ItemsMapper, PlatformFocus.Commands)
     {
         private static readonly PropertyMapper<ItemsView, ItemsViewHandler> ItemsMapper = new()
         {

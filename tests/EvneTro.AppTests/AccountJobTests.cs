@@ -2,6 +2,8 @@ using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Behaviors;
 using DevExpress.Maui.Controls;
 using DevExpress.Maui.Core;
+using DevExpress.Maui.Editors;
+using EvneTro.Controls.Passcode;
 using EvneTro.Core.Models;
 using EvneTro.Extensions;
 using EvneTro.I18n;
@@ -29,8 +31,14 @@ public class AccountJobTests : RunningApp
         var page = await WaitForPageAsync<LoginPage>();
         var login = (LoginPageModel)page.BindingContext;
         var button = page.GetVisualTreeDescendants().OfType<DXButton>().Single(b => b.Command == login.LoginCommand);
-        await OnMainThreadAsync(() => login.LoginViewModel.EmailOrUsername = "alex");
+        var fields = page.GetVisualTreeDescendants().OfType<TextEdit>().ToList();
+        await OnMainThreadAsync(() =>
+        {
+            login.LoginViewModel.EmailOrUsername = "alex";
+            fields.Single(f => f.AutomationId == "EmailOrUsername").SendCompleted();
+        });
         Assert.False(button.IsEnabled);
+        Assert.True(fields.OfType<PasswordEdit>().Single().IsFocused);
 
         await OnMainThreadAsync(() =>
         {
@@ -248,14 +256,22 @@ public class AccountJobTests : RunningApp
         return verify.VerifyUserEmailCommand.ExecuteAsync(null);
     }
 
+    /// <summary>Types the code one digit a box, each into the box that has the focus after the first, and presses Continue.</summary>
     private async Task EnterMailedPasscodeAsync(string email, bool wrong = false)
     {
-        var passcode = await ModelOfAsync<VerifyPasscodePage, VerifyPasscodePageModel>();
+        var page = await WaitForPageAsync<VerifyPasscodePage>();
         var code = Store.Outbox.Last(m => m.To == email).Code;
+        var typed = wrong ? (code == "000000" ? "000001" : "000000") : code;
         await OnMainThreadAsync(() =>
         {
-            passcode.Passcode = wrong ? (code == "000000" ? "000001" : "000000") : code;
-            return passcode.VerifyPasscodeCommand.ExecuteAsync(null);
+            var boxes = page.GetVisualTreeDescendants().OfType<PasscodeEntry>().ToList();
+            boxes[0].Text = typed[..1];
+            foreach (var digit in typed[1..])
+                boxes.Single(box => box.IsFocused).Text = digit.ToString();
+            Assert.Equal(typed, ((VerifyPasscodePageModel)page.BindingContext).Passcode);
+            var verify = page.GetVisualTreeDescendants().OfType<DXButton>().Single(b => b.AutomationId == "VerifyPasscode");
+            Assert.True(verify.IsEnabled);
+            verify.SendClicked();
         });
     }
 
