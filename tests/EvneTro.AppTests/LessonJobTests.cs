@@ -1,5 +1,6 @@
 using CareApi;
 using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core.Primitives;
 using CommunityToolkit.Maui.Views;
 using DevExpress.Maui.CollectionView;
 using DevExpress.Maui.Controls;
@@ -139,6 +140,10 @@ public class LessonJobTests : RunningApp
         Assert.Equal(["text A calm corner is a safe spot your child chooses.", "text A calm corner is a safe spot your child chooses.",
             "image 64e000000000000000000001", "audio 64e000000000000000000002", "video 64e000000000000000000003"], shown);
         Assert.Equal(75, calm.CompletionPercentage);
+        // The video step plays on its own, with no error.
+        var video = await OnMainThreadAsync(() => page.GetVisualTreeDescendants().OfType<VideoPlayer>().Single());
+        await UntilAsync(() => video.GetVisualTreeDescendants().OfType<MediaElement>().Single().CurrentState == MediaElementState.Playing);
+        Assert.False(await OnMainThreadAsync(() => video.GetVisualTreeDescendants().OfType<Image>().Single(i => i.AutomationId == "VideoErrorIcon").IsVisible));
     }
 
     [Fact]
