@@ -238,7 +238,7 @@ public abstract class ApiConnector : IApiConnector
 
     private async Task SendWithContentAsync<TRequest>(HttpMethod method, string path, TRequest? content, CancellationToken? cancellationToken)
     {
-        await ExecuteRequestAsync(method, path, content, cancellationToken: cancellationToken).ConfigureAwait(false);
+        using var _ = await ExecuteRequestAsync(method, path, content, cancellationToken: cancellationToken).ConfigureAwait(false);
     }
 
     internal async Task<HttpContent> ExecuteRequestAsync<TRequest>(HttpMethod method, string path, TRequest? content, bool isRetrying = false,
@@ -252,9 +252,10 @@ public abstract class ApiConnector : IApiConnector
         {
             // The timeout source is always created, so Timeout bounds every attempt; a caller
             // token is linked in so either one can cancel the send.
+            using var timeoutTokenSource = new CancellationTokenSource(Timeout);
             using var cancellationTokenSource = cancellationToken.HasValue switch
                                                 {
-                                                    true => CancellationTokenSource.CreateLinkedTokenSource(new CancellationTokenSource(Timeout).Token, cancellationToken.Value),
+                                                    true => CancellationTokenSource.CreateLinkedTokenSource(timeoutTokenSource.Token, cancellationToken.Value),
                                                     false => new CancellationTokenSource(Timeout)
                                                 };
 
@@ -276,6 +277,12 @@ public abstract class ApiConnector : IApiConnector
             ResponseTimedOut?.Invoke(this, new ApiTimeoutResponse { Method = method, Path = path, IsRetrying = isRetrying });
 
             throw;
+        }
+        catch (OperationCanceledException ex) when (cancellationToken?.IsCancellationRequested is not true)
+        {
+            ResponseTimedOut?.Invoke(this, new ApiTimeoutResponse { Method = method, Path = path, IsRetrying = isRetrying });
+
+            throw new ApiException(ApiErrorType.Timeout, method, path, ex.Message);
         }
         catch (Exception ex) when (ex is not ApiException)
         {
@@ -384,12 +391,20 @@ public abstract class ApiConnector : IApiConnector
         // One file uses the part name file and several use files, unless a file sets its own
         // MultipartName.
         var propName = fileUploadRequest.Files.Length > 1 ? "files" : "file";
-        foreach (var fileUpload in fileUploadRequest.Files)
+        try
         {
-            // The file is opened now, so a missing path throws while the request is being built,
-            // before anything is sent.
-            var ufs = new UploadFileStream(fileUpload.FilePath);
-            multipartFormDataContent.Add(new FileStreamContent(ufs), fileUpload.MultipartName ?? propName, fileUpload.FileName);
+            foreach (var fileUpload in fileUploadRequest.Files)
+            {
+                // The file is opened now, so a missing path throws while the request is being built,
+                // before anything is sent; the files opened before it are closed again.
+                var ufs = new UploadFileStream(fileUpload.FilePath);
+                multipartFormDataContent.Add(new FileStreamContent(ufs), fileUpload.MultipartName ?? propName, fileUpload.FileName);
+            }
+        }
+        catch
+        {
+            multipartFormDataContent.Dispose();
+            throw;
         }
 
         return multipartFormDataContent;

@@ -72,16 +72,19 @@ public class ApiConnectorTests
     }
 
     [Fact]
-    public async Task RequestTimeoutRaisesResponseTimedOut()
+    public async Task RequestOrClientTimeoutRaisesResponseTimedOut()
     {
-        _connector.Handler.Reply(HttpStatusCode.RequestTimeout);
-        ApiTimeoutResponse? timedOut = null;
-        _connector.ResponseTimedOut += (_, e) => timedOut = e;
+        _connector.Handler.Reply(HttpStatusCode.RequestTimeout).Hang();
+        _connector.RequestTimeout = TimeSpan.FromMilliseconds(100);
+        var timedOut = new List<ApiTimeoutResponse>();
+        _connector.ResponseTimedOut += (_, e) => timedOut.Add(e);
 
         var ex = await Assert.ThrowsAsync<ApiException>(() => new LessonClient(_connector).GetAssignedLessonsAsync());
+        var clientEx = await Assert.ThrowsAsync<ApiException>(() => new LessonClient(_connector).GetAssignedLessonsAsync());
 
-        Assert.Equal(ApiErrorType.Timeout, ex.ErrorType);
-        Assert.Equal((HttpMethod.Get, "/lessons/assigned", false), (timedOut!.Method, timedOut.Path, timedOut.IsRetrying));
+        Assert.Equal((ApiErrorType.Timeout, ApiErrorType.Timeout), (ex.ErrorType, clientEx.ErrorType));
+        Assert.Equal((HttpMethod.Get, "/lessons/assigned", false), (timedOut[0].Method, timedOut[0].Path, timedOut[0].IsRetrying));
+        Assert.Equal(2, timedOut.Count);
     }
 
     [Fact]
@@ -93,6 +96,8 @@ public class ApiConnectorTests
 
         Assert.Equal(1, _connector.ReAuthentications);
         Assert.Equal(["access-token", "renewed-token"], _connector.Handler.Sent.Select(s => s.Headers["Authorization"]));
+        // The reply that no one reads is released, so its connection goes back to the pool.
+        await Assert.ThrowsAsync<ObjectDisposedException>(() => _connector.Handler.Replied[1].Content.ReadAsStringAsync());
     }
 
     [Theory]

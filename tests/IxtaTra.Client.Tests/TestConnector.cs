@@ -14,7 +14,8 @@ internal sealed class TestConnector(FakeTokens tokens, TimeZoneInfo localZone)
 
     protected override HttpClient Client => field ??= new HttpClient(Handler) { BaseAddress = new Uri(BaseUrl) };
     protected override string BaseUrl => "http://care.test/api/";
-    protected override TimeSpan Timeout => TimeSpan.FromSeconds(10);
+    public TimeSpan RequestTimeout { get; set; } = TimeSpan.FromSeconds(10);
+    protected override TimeSpan Timeout => RequestTimeout;
 
     protected override Task<bool> AttemptReAuthentication()
     {
@@ -26,18 +27,30 @@ internal sealed class TestConnector(FakeTokens tokens, TimeZoneInfo localZone)
 
 internal sealed class FakeHandler : HttpMessageHandler
 {
-    private readonly Queue<Func<HttpResponseMessage>> _replies = new();
+    private readonly Queue<Func<CancellationToken, Task<HttpResponseMessage>>> _replies = new();
     public List<SentRequest> Sent { get; } = [];
+    public List<HttpResponseMessage> Replied { get; } = [];
 
     public FakeHandler Reply(HttpStatusCode status, string body = "{}")
     {
-        _replies.Enqueue(() => new HttpResponseMessage(status) { Content = new StringContent(body) });
+        _replies.Enqueue(_ => Task.FromResult(new HttpResponseMessage(status) { Content = new StringContent(body) }));
         return this;
     }
 
     public FakeHandler Fail(Exception exception)
     {
-        _replies.Enqueue(() => throw exception);
+        _replies.Enqueue(_ => throw exception);
+        return this;
+    }
+
+    /// <summary>Answers only when the request is cancelled.</summary>
+    public FakeHandler Hang()
+    {
+        _replies.Enqueue(async token =>
+        {
+            await Task.Delay(Timeout.Infinite, token);
+            return null!;
+        });
         return this;
     }
 
@@ -45,7 +58,9 @@ internal sealed class FakeHandler : HttpMessageHandler
     {
         Sent.Add(new SentRequest(request.RequestUri!, request.Headers.ToDictionary(h => h.Key, h => string.Join(",", h.Value)),
             request.Content is null ? null : await request.Content.ReadAsStringAsync(cancellationToken)));
-        return _replies.Dequeue()();
+        var reply = await _replies.Dequeue()(cancellationToken);
+        Replied.Add(reply);
+        return reply;
     }
 }
 
