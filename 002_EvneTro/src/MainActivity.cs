@@ -31,6 +31,9 @@ namespace EvneTro
     public class MainActivity : MauiAppCompatActivity
     {
         private long _touchDownTime;
+        // The messaging service lives as long as the process, so its handlers are attached once,
+        // not again for each new activity.
+        private static bool _firebaseHandlersAttached;
         protected override void OnCreate(Bundle? savedInstanceState)
         {
             AppCompatDelegate.DefaultNightMode = AppCompatDelegate.ModeNightNo;
@@ -114,6 +117,9 @@ namespace EvneTro
 
         public override void OnRequestPermissionsResult(int requestCode, string[]? permissions, [GeneratedEnum] Permission[]? grantResults)
         {
+            // The base hands every result on to the permission requests that wait for it.
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+
             // 1001 must match the request code used wherever the notification permission is
             // requested.
             if (requestCode == 1001)
@@ -271,7 +277,12 @@ namespace EvneTro
 
                 // Ensures that the required Firebase components are available.
                 await fcmCloudService!.CheckIfValidAsync();
+                if (_firebaseHandlersAttached)
+                {
+                    return;
+                }
 
+                _firebaseHandlersAttached = true;
                 fcmCloudService.TokenChanged += (_, args) =>
                 {
                     if (!string.IsNullOrWhiteSpace(args?.Token))

@@ -102,7 +102,9 @@ public static class SystemUi
         {
             return new ActivityResult(ResultCanceled, null);
         }
+        // As many gallery apps do, the first pick is the result's data even when ClipData holds them all.
         var result = new Intent();
+        result.SetData(picked[0]);
         if (intent.Extras?.Get(Intent.ExtraAllowMultiple) is true)
         {
             var clip = ClipData.NewRawUri(null, picked[0]);
@@ -111,10 +113,6 @@ public static class SystemUi
                 clip.AddItem(new ClipData.Item(uri));
             }
             result.ClipData = clip;
-        }
-        else
-        {
-            result.SetData(picked[0]);
         }
         return new ActivityResult(ResultOk, result);
     }

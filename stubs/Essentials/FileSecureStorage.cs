@@ -11,6 +11,7 @@ public sealed class FileSecureStorage(string path) : ISecureStorage
 
     public Task SetAsync(string key, string value)
     {
+        ArgumentNullException.ThrowIfNull(value);
         _file.Write(all => all[key] = value);
         return Task.CompletedTask;
     }

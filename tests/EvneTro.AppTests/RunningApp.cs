@@ -65,6 +65,7 @@ public abstract class RunningApp : IAsyncLifetime
         {
             typeof(FirebaseCloudMessagingImplementation).GetField(handler, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(FirebaseCloudMessagingImplementation.Instance, null);
         }
+        typeof(MainActivity).GetField("_firebaseHandlersAttached", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, false);
 
         Device = DeviceStandIns.Install(_dataFolder);
         await Device.Dispatcher.InvokeAsync(() =>

@@ -35,6 +35,7 @@ internal sealed class MemorySecureStorage : ISecureStorage
 
     public Task SetAsync(string key, string value)
     {
+        ArgumentNullException.ThrowIfNull(value);
         _values[key] = value;
         return Task.CompletedTask;
     }

@@ -75,6 +75,17 @@ public sealed class LessonRulesTests
         Assert.NotEmpty(reported);
     }
 
+    [Fact]
+    public void AReplacedListFlagsOnlyItsOwnFirstAndLastLessons()
+    {
+        var (first, last) = (Lesson("first"), Lesson("last"));
+        var lessons = new PositionAwareObservableCollection<LessonViewModel>([first, last]);
+
+        lessons.Replace([last, first]);
+
+        Assert.Equal([new(true, false), new(false, true)], lessons.Select(l => l.CollectionPosition));
+    }
+
     private async Task<AssignedLessonsViewModel> LoadAsync(params LessonViewModel[] lessons)
     {
         var service = Fake<ILessonService>((_, _) => Task.FromResult(lessons.ToList()));

@@ -91,6 +91,17 @@ public sealed class ServicesTests : DataFolder, IAsyncLifetime
     }
 
     [Fact]
+    public async Task ANullTokenIsRemovedFromSecureStorage()
+    {
+        await Tokens.SetTokensAsync("auth", "refresh");
+
+        await ((CareTokensService)Tokens).SetTokensAsync("auth", null);
+
+        Assert.Null(Tokens.GetRefreshToken());
+        Assert.Null(await _services.GetRequiredService<ISecureStorage>().GetAsync("RefreshToken"));
+    }
+
+    [Fact]
     public async Task LoginDownloadsStoreTheTemplatesAndTheUsersEntriesAndReportAFailedDownload()
     {
         await _services.GetRequiredService<IAppDbContextMigrator>().MigrateAsync();

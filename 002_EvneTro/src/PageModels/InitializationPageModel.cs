@@ -201,19 +201,29 @@ public sealed partial class InitializationPageModel : ObservableObject,
             _observabilityService.SetUser(_authenticationService.CurrentUser);
             _analyticsService.SetUser(_authenticationService.CurrentUser);
 
-            // If any step fails, the logout path runs before the navigation below.
+            // If any step fails, the logout path runs and navigates to the login page itself.
             if (await EnsureLoginProcessCompleted(enumFlags))
             {
-                // ObjectId.Parse throws if the user Id is not a valid ObjectId string.
-                await _journalState
-                    .InitializeAsync(ObjectId.Parse(_authenticationService.CurrentUser.Id))
-                    .ConfigureAwait(false);
+                try
+                {
+                    // ObjectId.Parse throws if the user Id is not a valid ObjectId string.
+                    await _journalState
+                        .InitializeAsync(ObjectId.Parse(_authenticationService.CurrentUser.Id))
+                        .ConfigureAwait(false);
 
-                await _journalState.SyncJournalsAsync().ConfigureAwait(false);
+                    await _journalState.SyncJournalsAsync().ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    // Nothing awaits this method, so the failure is reported here and the
+                    // navigation below still runs.
+                    _sentryHub.CaptureException(ex);
+                }
             }
             else
             {
                 await OnAppearingAsync(new LogoutIntent());
+                return;
             }
         }
 

@@ -50,16 +50,22 @@ public class CareTokensService : ITokensService
         _cache.AddOrUpdate("RefreshToken", refreshToken, (_, _) => refreshToken);
 
         return Task.WhenAll(
-            _secureStorage.SetAsync("AuthToken", authToken!),
-            _secureStorage.SetAsync("RefreshToken", refreshToken!)
+            StoreAsync("AuthToken", authToken),
+            StoreAsync("RefreshToken", refreshToken)
         );
     }
 
     public Task SetAuthTokenAsync(string? authToken)
     {
         _cache.AddOrUpdate("AuthToken", authToken, (_, _) => authToken);
-        return _secureStorage.SetAsync("AuthToken", authToken!);
+        return StoreAsync("AuthToken", authToken);
     }
+
+    /// <summary>
+    /// Secure storage takes no null value, so a null token is removed from it instead.
+    /// </summary>
+    private Task StoreAsync(string key, string? value) =>
+        value is null ? Task.FromResult(_secureStorage.Remove(key)) : _secureStorage.SetAsync(key, value);
 
     public string? GetAuthToken()
     {

@@ -57,8 +57,9 @@ public sealed class EncodingService : IEncodingService
             VideoCompressor.Start(Android.App.Application.Context, uris, false, null,
                 new AppSpecificStorageConfiguration(), config, new TaskCompletionSourceCompressionListener(tcs));
             // The cancel call is not tied to this URI, so it stops whatever the compressor is
-            // running at that moment.
-            cancellationToken.Register(() => VideoCompressor.Cancel());
+            // running at that moment; the registration ends with this call, so a token cancelled
+            // later cannot stop another video.
+            using var registration = cancellationToken.Register(() => VideoCompressor.Cancel());
             return await tcs.Task;
         }
         finally
@@ -100,7 +101,8 @@ public sealed class EncodingService : IEncodingService
         string outputPath)
     {
         // The descriptor stays open through decoding and the EXIF read, since both use it.
-        using var fileDescriptor = contentResolver.OpenFileDescriptor(contentUri, "r")?.FileDescriptor;
+        using var parcelFileDescriptor = contentResolver.OpenFileDescriptor(contentUri, "r");
+        using var fileDescriptor = parcelFileDescriptor?.FileDescriptor;
         if (fileDescriptor is null)
         {
             throw new EncodingException($"Failed to open file descriptor for asset {contentUri}");

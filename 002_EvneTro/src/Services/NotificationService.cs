@@ -113,11 +113,12 @@ namespace EvneTro.Services
         /// </summary>
         public async Task ProcessPendingPushNotificationAsync()
         {
+            var entered = false;
             try
             {
                 // WaitAsync(0) returns immediately and does not wait, so a concurrent caller takes
                 // the else branch instead of blocking.
-                if (await _notificationProcessingSemaphore.WaitAsync(0))
+                if (entered = await _notificationProcessingSemaphore.WaitAsync(0))
                     await processPendingPushNotificationAsync();
                 else
                     _sentryHub.CaptureMessage("Notification processing is already in progress", SentryLevel.Warning);
@@ -131,9 +132,9 @@ namespace EvneTro.Services
                 // Clearing happens on every path, so a rejected concurrent call also discards the
                 // pending data.
                 PendingPushNotificationData = null;
-                // The semaphore is released only when its count is zero. This stops the finally
-                // block from releasing it above its maximum of 1, which would throw.
-                if (_notificationProcessingSemaphore.CurrentCount == 0)
+                // Only the call that entered releases the semaphore, so a rejected call leaves the
+                // running one alone.
+                if (entered)
                     _notificationProcessingSemaphore.Release();
             }
 

@@ -30,9 +30,9 @@ namespace EvneTro.Services
                     var mediaList = new List<MediaViewModel>();
                     var media = activityResult.Data;
 
-                    // Data is checked before ClipData, so when both are present only the single
-                    // URI is returned.
-                    if (media?.Data != null)
+                    // Data alone is one pick. A picker may also set Data to the first of several
+                    // picks in ClipData, so ClipData, when present, gives them all.
+                    if (media?.Data != null && media.ClipData == null)
                     {
                         var contentUri = media.Data;
                         var mimeType = resolver?.GetType(contentUri) ?? string.Empty;

@@ -220,6 +220,12 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
                 var index = _journals.FindIndex(j => j.Id == journal.Id);
                 if (index >= 0)
                 {
+                    // As in the database above, an entry with a pending update keeps its local copy.
+                    if (pendingInvocationIds.Any(invocationId => invocationId.StartsWith($"journal-{journal.Id}-")))
+                    {
+                        continue;
+                    }
+
                     journal.VisitedAt = _journals[index].VisitedAt;
                     _journals[index] = journal;
                 }

@@ -25,7 +25,9 @@ public sealed partial class MediaViewModel : ObservableObject, IDisposable
     /// <summary>
     /// Whether we are uploading media remotely, or not.
     /// </summary>
-    public bool IsUploadingRemotely { get; set; }
+    [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(IsUploading), nameof(IsUploadIndeterminate))]
+    private bool _isUploadingRemotely;
 
     /// <summary>
     /// Whether the upload progress cannot be determined, i.e. while uploading remotely or before the first part.

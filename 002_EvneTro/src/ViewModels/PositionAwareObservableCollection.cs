@@ -76,6 +76,7 @@ public class PositionAwareObservableCollection<T> : SynchronizedObservableCollec
             {
                 var position = firstItem.CollectionPosition;
                 position.IsFirst = true;
+                position.IsLast = false;
                 firstItem.CollectionPosition = position;
             }
         }
@@ -150,6 +151,7 @@ public class PositionAwareObservableCollection<T> : SynchronizedObservableCollec
                 {
                     var position = collectionItem.CollectionPosition;
                     position.IsFirst = true;
+                    position.IsLast = false;
 
                     collectionItem.CollectionPosition = position;
                 }

@@ -21,8 +21,8 @@ public sealed partial class ShareJournalEntryPopupViewModel : ObservableObject, 
     public string SingleProviderText => !DisplayMultipleProviders ? I18n.Texts.ShareWithProvidersSingle : string.Empty;
     public string SingleProviderName => !DisplayMultipleProviders ? Providers.FirstOrDefault()?.FullName ?? string.Empty : string.Empty;
     /// <summary>
-    /// A lone provider can always share. The value is re-raised only from provider changes, and
-    /// those are observed only when there are several providers.
+    /// A lone provider can always share. The value is raised by Initialize and by provider
+    /// changes, which are observed only when there are several providers.
     /// </summary>
     public bool CanExecuteShare => Providers.Any(p => p.IsSelected) || Providers.Count == 1;
 
@@ -71,7 +71,9 @@ public sealed partial class ShareJournalEntryPopupViewModel : ObservableObject, 
         // Providers is filled in place, so the generated setter's notifications never fire here.
         OnPropertyChanged(nameof(Providers));
         OnPropertyChanged(nameof(DisplayMultipleProviders));
+        OnPropertyChanged(nameof(SingleProviderText));
         OnPropertyChanged(nameof(SingleProviderName));
+        OnPropertyChanged(nameof(CanExecuteShare));
     }
 
     [RelayCommand]

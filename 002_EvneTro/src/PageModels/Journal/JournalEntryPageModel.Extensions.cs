@@ -26,8 +26,9 @@ public static class JournalEntryPageModelExtensions
         if (model.IsShared)
             return true;
 
-        // Template entries auto-save only once the user has changed something beyond the prefilled
-        // template, so an untouched template is never stored.
+        // Suggestion, check-in and empty templates auto-save only once the user has changed
+        // something beyond the prefilled template, so such an untouched entry is never stored. An
+        // entry started after a lesson is always kept.
         return model.EntrySaveStatus switch
         {
             JournalEntrySaveStatus.Saved => true,

@@ -473,7 +473,11 @@ public sealed partial class JournalEntryPageModel : ObservableObject, ILeavingGu
     [RelayCommand(CanExecute = nameof(CanExecuteSave))]
     async Task SaveJournalAsync()
     {
-        await TrySaveAsync();
+        if (!await TrySaveAsync())
+        {
+            _toastService.Show(Texts.GenericErrorMessage);
+            return;
+        }
         
         DateAndSharedStatus = GetSharedText();
         // Refreshes bindings, including Title, whose backing field was written without

@@ -29,7 +29,7 @@ public sealed partial class JournalPageModel : ObservableObject, IJournalSuggest
     {
         // The flag is cleared only once the sync has finished without throwing, so a bound refresh
         // indicator stays on for the whole sync.
-        await JournalState.SyncJournalsAsync().ConfigureAwait(false);
+        await JournalState.SyncJournalsAsync();
         IsUpdatingJournalEntries = false;
     }
 

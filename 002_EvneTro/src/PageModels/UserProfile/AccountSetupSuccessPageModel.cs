@@ -33,6 +33,6 @@ public partial class AccountSetupSuccessPageModel : ObservableObject, IEnteringA
     {
         // Absolute navigation leaves the reset flow behind and passes the e-mail on to the sign-in
         // page.
-        await _navigationService.GoToAsync(Navigation.Absolute().ShellContent<LoginPage>().WithIntent(new WelcomeBackIntent(_email)));
+        await _navigationService.GoToAsync(Navigation.Absolute().ShellContent<Login.LoginPageModel>().WithIntent(new WelcomeBackIntent(_email)));
     }
 }
