@@ -35,6 +35,12 @@ namespace Microsoft.Maui
     {
         private IWindow? _window;
 
+        /// <summary>Where MAUI's permission requests wait for the results that the activity hands on.</summary>
+        public static event Action<int, global::Android.Content.PM.Permission[]?>? PermissionsResulted;
+
+        public override void OnRequestPermissionsResult(int requestCode, string[]? permissions, global::Android.Content.PM.Permission[]? grantResults) =>
+            PermissionsResulted?.Invoke(requestCode, grantResults);
+
         protected override void OnCreate(global::Android.OS.Bundle? savedInstanceState)
         {
             base.OnCreate(savedInstanceState);

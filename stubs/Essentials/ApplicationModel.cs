@@ -2,6 +2,7 @@
 using Android.App;
 using Android.Content.PM;
 using AndroidX.Core.App;
+using Microsoft.Maui;
 using StandIn;
 using StandIn.Essentials;
 
@@ -39,12 +40,26 @@ public static class Permissions
     public static bool ShouldShowRationale<TPermission>() where TPermission : BasePermission, new() =>
         ActivityCompat.ShouldShowRequestPermissionRationale(Platform.CurrentActivity!, new TPermission().Name);
 
-    /// <summary>Asks through the system permission dialog and waits for its answer on the main looper.</summary>
+    private static int _requestCode = 2000;
+
+    /// <summary>
+    /// Asks through the system permission dialog from the current activity, and waits until that
+    /// activity hands the answer on to MAUI.
+    /// </summary>
     public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
     {
-        var request = new PermissionRequest();
-        ActivityCompat.RequestPermissions(request, [new TPermission().Name], 0);
-        return request.Status.Task;
+        var requestCode = Interlocked.Increment(ref _requestCode);
+        var status = new TaskCompletionSource<PermissionStatus>(TaskCreationOptions.RunContinuationsAsynchronously);
+        void OnResult(int code, Permission[]? grantResults)
+        {
+            if (code != requestCode)
+                return;
+            MauiAppCompatActivity.PermissionsResulted -= OnResult;
+            status.SetResult(grantResults is [Permission.Granted] ? PermissionStatus.Granted : PermissionStatus.Denied);
+        }
+        MauiAppCompatActivity.PermissionsResulted += OnResult;
+        ActivityCompat.RequestPermissions(Platform.CurrentActivity!, [new TPermission().Name], requestCode);
+        return status.Task;
     }
 
     public abstract class BasePermission
@@ -60,14 +75,6 @@ public static class Permissions
     public class Camera : BasePermission
     {
         public override string Name => "android.permission.CAMERA";
-    }
-
-    private sealed class PermissionRequest : Activity
-    {
-        public TaskCompletionSource<PermissionStatus> Status { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
-
-        public override void OnRequestPermissionsResult(int requestCode, string[]? permissions, Permission[]? grantResults) =>
-            Status.SetResult(grantResults is [Permission.Granted] ? PermissionStatus.Granted : PermissionStatus.Denied);
     }
 }
 

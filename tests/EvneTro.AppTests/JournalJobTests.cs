@@ -129,7 +129,8 @@ public class JournalJobTests : RunningApp
         var model = await OpenEntryAsync(() => journal.NavigateToJournalEntryCommand.ExecuteAsync(null));
 
         SystemUi.GalleryPicks.AddRange([RotatedJpeg(folder), File(folder, "clip.mp4", 1000), File(folder, "huge.mp4", 500L * 1024 * 1024 + 1)]);
-        await OnMainThreadAsync(() => model.PickMediaCommand.ExecuteAsync(null));
+        // The permission dialog's answer reaches the request only through the activity.
+        await OnMainThreadAsync(() => model.PickMediaCommand.ExecuteAsync(null)).WaitAsync(TimeSpan.FromSeconds(30));
         Assert.Contains(Snackbar.Visible, s => s.Text == Texts.FileExceededLimit);
         SystemUi.CameraShot = File(folder, "shot.mp4", 11 * 1024 * 1024);
         await OnMainThreadAsync(() => model.CaptureCommand.ExecuteAsync("True"));
