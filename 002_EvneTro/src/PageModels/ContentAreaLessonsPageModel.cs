@@ -51,6 +51,7 @@ public sealed partial class ContentAreaLessonsPageModel : ObservableObject,
 
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(IsNotPendingLessonAssignment))]
+    [NotifyCanExecuteChangedFor(nameof(CloseAssignmentPopupCommand), nameof(GoToLessonCommand))]
     private bool _isPendingLessonAssignment;
 
     public bool IsNotPendingLessonAssignment => !IsPendingLessonAssignment;

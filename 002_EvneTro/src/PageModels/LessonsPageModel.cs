@@ -49,6 +49,7 @@ public sealed partial class LessonsPageModel :
 
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(IsNotPendingLessonAssignment))]
+    [NotifyCanExecuteChangedFor(nameof(CloseAssignmentPopupCommand), nameof(GoToLessonCommand))]
     private bool _isPendingLessonAssignment;
 
     [ObservableProperty]

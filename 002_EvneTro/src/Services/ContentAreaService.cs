@@ -61,10 +61,10 @@ public sealed class ContentAreaService : IContentAreaService
                 })
                 .ToList();
         }
-        catch (Exception e)
+        catch (Exception e) when (!cancellationToken.IsCancellationRequested)
         {
-            // An unreachable server shows the no-internet message. Every other error, including
-            // cancellation, shows the generic message.
+            // An unreachable server shows the no-internet message. Every other error shows the
+            // generic message; a cancellation goes back to the caller that asked for it.
             _toastService.Show(e is ApiException { ErrorType: ApiErrorType.UnreachableServer }
                 ? Texts.NoInternetConnection
                 : Texts.GenericErrorMessage);
@@ -98,7 +98,7 @@ public sealed class ContentAreaService : IContentAreaService
                     })
                 .ToList();
         }
-        catch (Exception e)
+        catch (Exception e) when (!cancellationToken.IsCancellationRequested)
         {
             _toastService.Show(e is ApiException { ErrorType: ApiErrorType.UnreachableServer }
                 ? Texts.NoInternetConnection

@@ -114,7 +114,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
                 var unauthorizedEntities = entities.Where(entity => entity.OwnerId != userId).ToList();
                 scope.Contexts["Journal-Info"] = new
                 {
-                    CurrentUserId = unauthorizedEntities.FirstOrDefault()?.OwnerId.ToString(),
+                    CurrentUserId = userId.ToString(),
                     UnauthorisedId = unauthorizedEntities.Select(entity => entity.Id.ToString()),
                 };
             });
@@ -542,7 +542,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
                     // For example, 14 suggestions with 6 used gives 8 unused, so 2 used ones are
                     // added to make 10. With 25 suggestions and 3 used, the first 10 unused are
                     // taken. Both cases follow the shuffled order.
-                    var notUsedCount = suggestions.Length - usedSuggestions.Count;
+                    var notUsedCount = suggestions.Count(s => !usedSuggestions.Contains(s.Id));
 
                     if (notUsedCount < 10)
                     {

@@ -29,6 +29,17 @@ public partial class CheckinItemViewModel : ObservableObject
         get => _options;
         set
         {
+            // A replaced collection and its options are unhooked, so they stop reporting.
+            if (_options != null && _options != value)
+            {
+                foreach (var option in _options)
+                {
+                    option.PropertyChanged -= Option_PropertyChanged;
+                }
+
+                _options.CollectionChanged -= Options_CollectionChanged;
+            }
+
             // Only a new, non-null collection is hooked, both its current options and later adds,
             // so selection changes on any option are reported.
             if(SetProperty(ref _options, value) && _options != null)

@@ -41,8 +41,8 @@ public sealed partial class LessonSearchViewModel : LessonsViewModelBase, ILesso
     private bool _isNewSearch;
 
     /// <summary>
-    /// _currentOffset is not observable. This value is only re-announced when IsSearchInProgress
-    /// changes.
+    /// _currentOffset is not observable. This value is re-announced when IsSearchInProgress
+    /// changes and by Reset.
     /// </summary>
     public bool CanLoadMore => !IsSearchInProgress && _currentOffset < _rawLessons.Count;
     /// <summary>
@@ -153,6 +153,7 @@ public sealed partial class LessonSearchViewModel : LessonsViewModelBase, ILesso
         SearchLessonResults.Clear();
         _rawLessons.Clear();
         _currentOffset = 0;
+        OnPropertyChanged(nameof(CanLoadMore));
     }
 
     public void Receive(LessonProgressMessage message)

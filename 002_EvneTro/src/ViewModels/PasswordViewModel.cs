@@ -33,7 +33,8 @@ public sealed partial class PasswordViewModel : ObservableObject
 
     [ObservableProperty] private string _confirmNewPasswordErrorMessage = string.Empty;
 
-    [ObservableProperty] private bool _checkForCurrentPassword = false;
+    [ObservableProperty, NotifyPropertyChangedFor(nameof(CanTrySetupPassword))]
+    private bool _checkForCurrentPassword = false;
 
     /// <summary>
     /// Length counts UTF-16 code units, so "Abcdef1!" (8 characters) passes.

@@ -178,6 +178,7 @@ public sealed partial class EditProfilePageModel : ObservableObject, ILeavingGua
 
         IsNewAvatarLoading = true;
         await _encodingService.TryEncodeMediaAsync(_toastService, _sentry, image);
+        var (savedAvatarUrl, savedAvatarId) = (NewAvatarUrl, NewAvatarId);
         NewAvatarUrl = image.Uri;
         var info = new FileUploadInfo(NewAvatarUrl, image.AssetIdentifier);
 
@@ -192,14 +193,18 @@ public sealed partial class EditProfilePageModel : ObservableObject, ILeavingGua
         catch (ApiException e)
         {
             _sentry.CaptureException(e);
+            (NewAvatarUrl, NewAvatarId) = (savedAvatarUrl, savedAvatarId);
+            _toastService.Show(Texts.FileUploadFailed);
         }
         catch (Exception e)
         {
             _sentry.CaptureException(e);
+            (NewAvatarUrl, NewAvatarId) = (savedAvatarUrl, savedAvatarId);
+            _toastService.Show(Texts.FileUploadFailed);
         }
 
         // Both exception handlers above fall through to here, so a failed upload or save still
-        // clears the flag.
+        // clears the flag, and the avatar that was saved before is shown again.
         IsNewAvatarLoading = false;
     }
 

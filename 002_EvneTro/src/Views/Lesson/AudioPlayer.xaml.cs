@@ -176,9 +176,9 @@ public sealed partial class AudioPlayer
         double duration = Player.Duration.TotalMilliseconds;
         double newValue = e.NewValue;
         PositionLabel.Text = TimeSpan.FromMilliseconds(e.NewValue).ToString(_timeFormat);
-        // Duration is zero until media loads, so this can give NaN or infinity. The track line's
-        // X2 depends on this ratio times the slider width.
-        ProgressMultiplier = newValue / duration;
+        // Duration is zero until media loads, and the ratio is then zero. The track line's X2
+        // depends on this ratio times the slider width.
+        ProgressMultiplier = duration > 0 ? newValue / duration : 0;
     }
 
     private void PlayerStateButton_OnTapped(object? sender, TappedEventArgs e)

@@ -100,7 +100,10 @@ public static class CrLayoutExtensions
             desiredWidth = Math.Min(bounds.Width, view.DesiredSize.Width);
         }
 
-        return AlignHorizontal(bounds.X, margin.Left, margin.Right, bounds.Width, desiredWidth, alignment);
+        // In a right-to-left layout the start margin is the right one.
+        return view.FlowDirection == FlowDirection.RightToLeft
+            ? AlignHorizontal(bounds.X, margin.Right, margin.Left, bounds.Width, desiredWidth, alignment)
+            : AlignHorizontal(bounds.X, margin.Left, margin.Right, bounds.Width, desiredWidth, alignment);
     }
 
     static double AlignHorizontal(double startX, double startMargin, double endMargin, double boundsWidth, double desiredWidth, LayoutAlignment horizontalLayoutAlignment)
