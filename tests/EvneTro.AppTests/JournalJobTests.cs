@@ -231,12 +231,13 @@ public class JournalJobTests : RunningApp
         var model = await OpenEntryAsync(() => item.JournalEntryTapCommand.ExecuteAsync(item));
 
         var sharing = OnMainThreadAsync(() => model.OpenShareCommand.ExecuteAsync(null));
-        await AnswerPopupAsync<ShareJournalEntryPopupViewModel>(popup =>
+        var popup = await UntilAsync(() => DXPopup.Opened.FirstOrDefault(p => p.BindingContext is ShareJournalEntryPopupViewModel));
+        await OnMainThreadAsync(() =>
         {
-            Assert.True(popup.Providers.Single().IsSelected);
-            popup.ConfirmCommand.Execute(null);
+            Assert.True(((ShareJournalEntryPopupViewModel)popup.BindingContext).Providers.Single().IsSelected);
+            popup.GetVisualTreeDescendants().OfType<DevExpress.Maui.Core.DXButton>().Single(b => b.Content as string == Texts.Share).SendClicked();
         });
-        await sharing;
+        await sharing.WaitAsync(TimeSpan.FromSeconds(15));
 
         Assert.Equal([Hale], Store.Entries.Single(e => e.Id == UnsharedEntry).SharedWith);
         Assert.True(model.IsShared);
