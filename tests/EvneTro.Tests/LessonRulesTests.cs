@@ -8,10 +8,12 @@ using IxtaTra.Client.Clients;
 using IxtaTra.Client.Exceptions;
 using IxtaTra.Client.Models;
 using IxtaTra.Client.Models.Lesson;
+using IxtaTra.Client.Models.Notifications;
 using IxtaTra.Client.Models.User;
 using IxtaTra.Client.Responses.Lesson;
 using Microsoft.Extensions.DependencyInjection;
 using MongoDB.Bson;
+using Nalu;
 using Sentry;
 
 namespace EvneTro.Tests;
@@ -84,6 +86,28 @@ public sealed class LessonRulesTests
         lessons.Replace([last, first]);
 
         Assert.Equal([new(true, false), new(false, true)], lessons.Select(l => l.CollectionPosition));
+    }
+
+    [Fact]
+    public async Task TappedLessonPushesOpenOneAtATime()
+    {
+        var navigating = new TaskCompletionSource<bool>();
+        var navigations = 0;
+        var service = new NotificationService(null!, Fake<IToastService>((_, _) => null), Fake<IHub>((_, _) => null),
+            Fake<INavigationService>((_, _) => ++navigations == 1 ? navigating.Task : Task.FromResult(true)));
+        PushNotificationData Push() => new(NotificationType.Lesson, ObjectId.GenerateNewId(), "You have a new lesson");
+
+        service.PendingPushNotificationData = Push();
+        var first = service.ProcessPendingPushNotificationAsync();
+        // While the first tap navigates, a second one is turned away, and so is a third.
+        service.PendingPushNotificationData = Push();
+        await service.ProcessPendingPushNotificationAsync();
+        service.PendingPushNotificationData = Push();
+        await service.ProcessPendingPushNotificationAsync();
+
+        Assert.Equal(1, navigations);
+        navigating.SetResult(true);
+        await first;
     }
 
     private async Task<AssignedLessonsViewModel> LoadAsync(params LessonViewModel[] lessons)
