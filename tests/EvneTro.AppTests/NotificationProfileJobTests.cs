@@ -115,8 +115,18 @@ public class NotificationProfileJobTests : RunningApp
         await BackAndForthAsync();
         await UntilAsync(() => FirebaseMessaging.Instance.Token is { } granted && Store.Devices.GetValueOrDefault(granted) == Alex);
 
+        // A second activity is created in the same process, as after Back and a relaunch: a changed token is still sent once.
+        await OnMainThreadAsync(() =>
+        {
+            Activity.PerformPause();
+            var relaunched = new MainActivity();
+            relaunched.PerformCreate(null);
+            relaunched.PerformResume();
+        });
         var changed = await OnMainThreadAsync(FirebaseMessaging.Instance.RotateToken);
-        await UntilAsync(() => Store.Devices.GetValueOrDefault(changed) == Alex);
+        await UntilAsync(() => Store.Devices.GetValueOrDefault(changed) == Alex
+                               && App.Services.GetRequiredService<IDeferredProcedures>().PendingInvocations.Count == 0);
+        Assert.DoesNotContain(Store.ErrorDumps.Values, dump => dump!.ToJsonString().Contains(changed));
 
         // At the restart the same token is sent again: the server refuses it, and the queue drops it with a report.
         await RestartAsync();
