@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using EvneTro.Models;
-using EvneTro.Pages;
 using Nalu;
 
 
