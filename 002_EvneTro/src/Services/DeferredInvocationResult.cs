@@ -62,7 +62,7 @@ internal class DeferredInvocationResult<TInvocation> : IFluentDeferredInvocation
             return this;
         }
         
-        // Chain this before any Retry call, because Abandon clears ShouldRetry and ScheduledAt. A
+        // Chain this after any Retry call, because Abandon clears ShouldRetry and ScheduledAt. A
         // Retry called afterwards would bring them back.
         return Abandon(abandonInfo);
     }

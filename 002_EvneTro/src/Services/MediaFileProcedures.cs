@@ -49,11 +49,13 @@ public class MediaFileProcedures : IDeferredProcedure<UploadFileInvocation>
         }
 
         var file = await _mediaManagerService.GetLocalMediaAsync(fileId).ConfigureAwait(false);
+        // A failed read also gives null, so the call is retried a few times before it is abandoned.
         if (file is null)
         {
             return invocation.Failure()
                 .WithException(new FileNotFoundException("Could not find the file record."))
-                .Abandon();
+                .RetryBackoff(TimeSpan.FromSeconds(5), 2.0)
+                .WithMaxRetries(3);
         }
 
         if (file.Uri is null)

@@ -55,8 +55,8 @@ public partial class CheckinItemViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Keeps option subscriptions in step with adds and removes, so removed options stop raising
-    /// messages.
+    /// Keeps option subscriptions in step with adds and removes. A clear gives no old items, so
+    /// cleared options stay hooked, and Option_PropertyChanged skips those no longer listed.
     /// </summary>
     private void Options_CollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
     {
@@ -79,9 +79,9 @@ public partial class CheckinItemViewModel : ObservableObject
 
     private void Option_PropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
-        // Only selection changes are broadcast, and the message carries no data, so receivers must
-        // re-read the options.
-        if (e.PropertyName == nameof(CheckinOptionViewModel.IsSelected))
+        // Only selection changes of listed options are broadcast, and the message carries no data,
+        // so receivers must re-read the options.
+        if (e.PropertyName == nameof(CheckinOptionViewModel.IsSelected) && _options?.Contains((CheckinOptionViewModel) sender!) == true)
         {
             _messenger.Send(new CheckinOptionChangedMessage());
         }
