@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
+using IxtaTra.Client.Constants;
 using IxtaTra.Client.Responses;
 
 namespace IxtaTra.Client.Clients;
@@ -19,5 +20,5 @@ public sealed class AppInfoClient : IAppInfoClient
     }
 
     public Task<AppInfoResponse> GetAppInfoAsync(CancellationToken cancellationToken = default) =>
-        _apiConnector.GetAsync<AppInfoResponse>("/app-info/care-companion", cancellationToken);
+        _apiConnector.GetAsync<AppInfoResponse>(CareApiAppInfoEndpoints.GetAppInfo, cancellationToken);
 }

@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
+using IxtaTra.Client.Constants;
 using IxtaTra.Client.Requests.LessonActivity;
 
 namespace IxtaTra.Client.Clients;
@@ -15,13 +16,10 @@ public sealed class LessonActivityClient : ILessonActivityClient
         _apiConnector = client;
     }
 
-    /// <summary>
-    /// Posts to the task-activities path, which has no constant in the endpoints classes.
-    /// </summary>
     public Task CreateLessonActivity(
         CreateLessonActivityRequest request,
         CancellationToken cancellationToken = default
     ) => _apiConnector.PostAsync<CreateLessonActivityRequest>(
-        "/task-activities", request, cancellationToken
+        CareApiLessonActivityEndpoints.CreateLessonActivity, request, cancellationToken
     );
 }

@@ -32,16 +32,12 @@ public class LessonClient : ILessonClient
     /// </summary>
     public Task<GetAssignedLessonsResponse> GetAssignedLessonsAsync(CancellationToken cancellationToken = default)
     {
-        var relativePath = "/lessons/assigned";
-        return _client.GetAsync<GetAssignedLessonsResponse>(relativePath, cancellationToken);
+        return _client.GetAsync<GetAssignedLessonsResponse>(CareApiLessonEndpoints.GetAssignedLessons, cancellationToken);
     }
 
     public Task<LessonResponse> FetchLessonByIdAsync(MongoDB.Bson.ObjectId lessonId, CancellationToken cancellationToken = default)
     {
-        // The interpolation only turns the endpoint helper's result into a string; the route shape
-        // comes from CareApiLessonEndpoints.
-        var relativePath = $"{CareApiLessonEndpoints.FetchLessonById(lessonId)}";
-        return _client.GetAsync<LessonResponse>(relativePath, cancellationToken);
+        return _client.GetAsync<LessonResponse>(CareApiLessonEndpoints.FetchLessonById(lessonId), cancellationToken);
     }
     
     /// <summary>
@@ -50,7 +46,7 @@ public class LessonClient : ILessonClient
     /// </summary>
     public Task<UpdateLessonProgressResponse> UpdateLessonProgressAsync(MongoDB.Bson.ObjectId lessonId, MongoDB.Bson.ObjectId currentStepId, CancellationToken cancellationToken = default)
     {
-        var relativePath = $"{CareApiLessonEndpoints.UpdateLessonProgress(lessonId, currentStepId)}";
+        var relativePath = CareApiLessonEndpoints.UpdateLessonProgress(lessonId, currentStepId);
         // The response type must match what the server returns for this route, or decoding happens
         // in the connector with this type.
         return _client.PostAsync<EmptyRequest,UpdateLessonProgressResponse>(relativePath, EmptyRequest.Instance, cancellationToken);

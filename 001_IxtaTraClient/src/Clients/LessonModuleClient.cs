@@ -26,7 +26,6 @@ public sealed class LessonModuleClient : ILessonModuleClient
     /// </summary>
     public Task<GetLessonsWithinModuleResponse> GetLessonsWithinModuleAsync(MongoDB.Bson.ObjectId moduleId, CancellationToken cancellationToken = default)
     {
-        var relativePath = $"{CareApiLessonModuleEndpoints.GetLessonsWithinModule(moduleId)}";
-        return _client.GetAsync<GetLessonsWithinModuleResponse>(relativePath, cancellationToken);
+        return _client.GetAsync<GetLessonsWithinModuleResponse>(CareApiLessonModuleEndpoints.GetLessonsWithinModule(moduleId), cancellationToken);
     }
 }

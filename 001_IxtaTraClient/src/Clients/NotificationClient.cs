@@ -27,8 +27,7 @@ public sealed class NotificationClient : INotificationClient
     /// </summary>
     public Task<NotificationsResponse> GetPaginatedAsync(int limit = 50, ObjectId? beforeNotificationId = null, CancellationToken cancellationToken = default)
     {
-        var relativePath = $"{CareApiNotificationEndpoints.GetPaginated(limit, beforeNotificationId)}";
-        return _client.GetAsync<NotificationsResponse>(relativePath, cancellationToken);
+        return _client.GetAsync<NotificationsResponse>(CareApiNotificationEndpoints.GetPaginated(limit, beforeNotificationId), cancellationToken);
     }
 
     /// <summary>
@@ -36,14 +35,12 @@ public sealed class NotificationClient : INotificationClient
     /// </summary>
     public Task<NotificationsResponse> GetAllUnreadAsync(CancellationToken cancellationToken = default)
     {
-        var relativePath = "/notifications/unread";
-        return _client.GetAsync<NotificationsResponse>(relativePath, cancellationToken);
+        return _client.GetAsync<NotificationsResponse>(CareApiNotificationEndpoints.GetAllUnread, cancellationToken);
     }
 
     public Task<NotificationsResponse> GetAllReadAsync(CancellationToken cancellationToken = default)
     {
-        var relativePath = "/notifications/read";
-        return _client.GetAsync<NotificationsResponse>(relativePath, cancellationToken);
+        return _client.GetAsync<NotificationsResponse>(CareApiNotificationEndpoints.GetAllRead, cancellationToken);
     }
 
     /// <summary>
@@ -51,8 +48,7 @@ public sealed class NotificationClient : INotificationClient
     /// </summary>
     public Task MarkReadAsync(ObjectId notificationId, CancellationToken cancellationToken = default)
     {
-        var relativePath = $"{CareApiNotificationEndpoints.MarkRead(notificationId)}";
-        return _client.PatchAsync(relativePath, EmptyRequest.Instance, cancellationToken);
+        return _client.PatchAsync(CareApiNotificationEndpoints.MarkRead(notificationId), EmptyRequest.Instance, cancellationToken);
     }
 
     /// <summary>
@@ -61,8 +57,7 @@ public sealed class NotificationClient : INotificationClient
     /// </summary>
     public Task MarkUnreadAsync(ObjectId notificationId, CancellationToken cancellationToken = default)
     {
-        var relativePath = $"{CareApiNotificationEndpoints.MarkUnread(notificationId)}";
-        return _client.PatchAsync(relativePath, EmptyRequest.Instance, cancellationToken);
+        return _client.PatchAsync(CareApiNotificationEndpoints.MarkUnread(notificationId), EmptyRequest.Instance, cancellationToken);
     }
 
     /// <summary>
@@ -71,7 +66,6 @@ public sealed class NotificationClient : INotificationClient
     /// </summary>
     public Task RegisterUserDeviceAsync(RegisterUserDeviceRequest request, CancellationToken cancellationToken = default)
     {
-        var relativePath = "/notifications/register-user-device";
-        return _client.PostAsync(relativePath, request, cancellationToken);
+        return _client.PostAsync(CareApiNotificationEndpoints.RegisterUserDevice, request, cancellationToken);
     }
 }

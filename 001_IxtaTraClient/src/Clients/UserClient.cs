@@ -28,8 +28,7 @@ public sealed class UserClient : IUserClient
     /// </summary>
     public Task VerifyAccountEmailAsync(VerifyAccountEmailRequest request, CancellationToken cancellationToken = default)
     {
-        var relativePath = "/users/verify-account-email";
-        return _client.PostAsync(relativePath, request, cancellationToken);
+        return _client.PostAsync(CareApiUserEndpoints.VerifyAccountEmail, request, cancellationToken);
     }
     /// <summary>
     /// Onboarding, passcode check and activation are separate calls; this class does not enforce
@@ -37,22 +36,19 @@ public sealed class UserClient : IUserClient
     /// </summary>
     public Task OnboardAccountAsync(OnboardUserRequest request, CancellationToken cancellationToken = default)
     {
-        var relativePath = "/users/onboard";
-        return _client.PostAsync(relativePath, request, cancellationToken);
+        return _client.PostAsync(CareApiUserEndpoints.OnboardAccount, request, cancellationToken);
     }
 
     public Task VerifyAccountPasscodeAsync(VerifyAccountPasscodeRequest request, CancellationToken cancellationToken = default)
     {
-        var relativePath = "/users/verify-account-passcode";
-        return _client.PostAsync(relativePath, request, cancellationToken);
+        return _client.PostAsync(CareApiUserEndpoints.VerifyAccountPasscode, request, cancellationToken);
     }
 
     public Task ActivateAccountAsync(ActivateAccountRequest request, CancellationToken cancellationToken = default)
     {
         // The route names a parent account even though the method name is more general; callers
         // use this for activation.
-        var relativePath = "/users/activate-parent-account";
-        return _client.PostAsync(relativePath, request, cancellationToken);
+        return _client.PostAsync(CareApiUserEndpoints.ActivateAccount, request, cancellationToken);
     }
     
     /// <summary>
@@ -61,8 +57,7 @@ public sealed class UserClient : IUserClient
     /// </summary>
     public Task<List<UserInfoResponse>> GetAssociatedProvidersAsync(string userId, CancellationToken cancellationToken = default)
     {
-        var relativePath = $"{CareApiUserEndpoints.AssociatedProviders(userId)}";
-        return _client.GetAsync<List<UserInfoResponse>>(relativePath, cancellationToken);
+        return _client.GetAsync<List<UserInfoResponse>>(CareApiUserEndpoints.AssociatedProviders(userId), cancellationToken);
     }
     
     /// <summary>
@@ -71,8 +66,7 @@ public sealed class UserClient : IUserClient
     /// </summary>
     public Task<UserInfoResponse> UpdateUserInfoAsync(UpdateUserInfoRequest request, CancellationToken cancellationToken = default)
     {
-        var relativePath = "/users";
-        return _client.PatchAsync<UpdateUserInfoRequest, UserInfoResponse>(relativePath, request, cancellationToken);
+        return _client.PatchAsync<UpdateUserInfoRequest, UserInfoResponse>(CareApiUserEndpoints.UpdateUserInfo, request, cancellationToken);
     }
     
     /// <summary>
@@ -81,8 +75,7 @@ public sealed class UserClient : IUserClient
     /// </summary>
     public Task ChangePasswordAsync(string userId, ChangePasswordRequest request, CancellationToken cancellationToken = default)
     {
-        var relativePath = $"{CareApiUserEndpoints.ChangePassword(userId)}";
-        return _client.PostAsync(relativePath, request, cancellationToken);
+        return _client.PostAsync(CareApiUserEndpoints.ChangePassword(userId), request, cancellationToken);
     }
     
     /// <summary>
@@ -91,7 +84,6 @@ public sealed class UserClient : IUserClient
     /// </summary>
     public Task<UserInfoResponse> UpdatePushNotificationSettingsAsync(UpdatePushNotificationSettingsRequest request, CancellationToken cancellationToken = default)
     {
-        var relativePath = "/users/push-notification-settings";
-        return _client.PatchAsync<UpdatePushNotificationSettingsRequest, UserInfoResponse>(relativePath, request, cancellationToken);
+        return _client.PatchAsync<UpdatePushNotificationSettingsRequest, UserInfoResponse>(CareApiUserEndpoints.PushNotificationSettings, request, cancellationToken);
     }
 }
