@@ -268,9 +268,8 @@ public abstract class ApiConnector : IApiConnector
         }
         catch (ApiException ex) when (ex.StatusCode is System.Net.HttpStatusCode.Unauthorized)
         {
-            var response = await HandleUnauthorizedRequestAsync(method, path, content, isRetrying, ex.ServerMessage, cancellationToken ?? CancellationToken.None)
+            return await HandleUnauthorizedRequestAsync(method, path, content, isRetrying, ex.ServerMessage, cancellationToken ?? CancellationToken.None)
                 .ConfigureAwait(false);
-            return response;
         }
         catch (ApiException ex) when (ex.ErrorType is ApiErrorType.Timeout)
         {
@@ -317,8 +316,7 @@ public abstract class ApiConnector : IApiConnector
 
         if (shouldAttemptReauthorization)
         {
-            var response = await ExecuteRequestAsync(method, path, content, isRetrying: true, cancellationToken).ConfigureAwait(false);
-            return response;
+            return await ExecuteRequestAsync(method, path, content, isRetrying: true, cancellationToken).ConfigureAwait(false);
         }
 
         // Reached when re-login was skipped or failed; the server's own 401 message is replaced by
@@ -397,8 +395,7 @@ public abstract class ApiConnector : IApiConnector
             {
                 // The file is opened now, so a missing path throws while the request is being built,
                 // before anything is sent; the files opened before it are closed again.
-                var ufs = new UploadFileStream(fileUpload.FilePath);
-                multipartFormDataContent.Add(new FileStreamContent(ufs), fileUpload.MultipartName ?? propName, fileUpload.FileName);
+                multipartFormDataContent.Add(new FileStreamContent(new UploadFileStream(fileUpload.FilePath)), fileUpload.MultipartName ?? propName, fileUpload.FileName);
             }
         }
         catch
@@ -414,9 +411,9 @@ public abstract class ApiConnector : IApiConnector
     /// Returns the base offset with its sign flipped, so UTC+2 gives -120 and UTC-5 gives 300;
     /// daylight saving is not applied.
     /// </summary>
-    internal static string GetTimezoneOffsetInMinutes(TimeZoneInfo date)
+    internal static string GetTimezoneOffsetInMinutes(TimeZoneInfo timeZone)
     {
-        var minutes = date.BaseUtcOffset.TotalMinutes;
+        var minutes = timeZone.BaseUtcOffset.TotalMinutes;
         // N0 formatting uses the current culture, so large values may carry a group separator.
         return minutes != 0 ? (minutes * -1).ToString("N0") : "0";
     }
