@@ -46,7 +46,7 @@ public class MaterialIconSource : FontImageSource
     public MaterialIconSource()
     {
         Color = Palette.TextPrimaryColor;
-        FontFamily = "MaterialOutlined";
+        FontFamily = Typography.IconFontOutlined;
         Size = 24;
     }
 
@@ -56,7 +56,7 @@ public class MaterialIconSource : FontImageSource
         object newValue)
     {
         MaterialIconSource materialIcon = (MaterialIconSource)bindable;
-        materialIcon.FontFamily = newValue is true ? "MaterialFilled" : "MaterialOutlined";
+        materialIcon.FontFamily = newValue is true ? Typography.IconFontFilled : Typography.IconFontOutlined;
     }
 
     private static void IconPropertyOnChanged(

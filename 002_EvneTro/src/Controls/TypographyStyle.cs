@@ -17,25 +17,25 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 14, LineHeight - 1.430
         /// </summary>
-        [Typography("InterRegular", fontSize: 14, lineHeight: 1.43)]
+        [Typography(Typography.FontRegular, fontSize: 14, lineHeight: 1.43)]
         Body2 = 1,
 
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 14, LineHeight - 1.430, FontFeature - "tnum"
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 14, lineHeight: 1.43, fontFeatures: "tnum")]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 14, lineHeight: 1.43, fontFeatures: Typography.TabularNumbersFeature)]
         Body2TabularNumbers,
 
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 14, LineHeight - 1.430
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 14, lineHeight: 1.43)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 14, lineHeight: 1.43)]
         Body2SemiBold,
 
         /// <summary>
         /// FontFamily - "InterItalic", FontSize - 14, LineHeight - 1.430
         /// </summary>
-        [Typography(fontFamily: "InterItalic", fontSize: 14, lineHeight: 1.43)]
+        [Typography(fontFamily: Typography.FontItalic, fontSize: 14, lineHeight: 1.43)]
         Body2Italic,
 
         #endregion Body2
@@ -45,19 +45,19 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 16, LineHeight - 1.500
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 16, lineHeight: 1.5)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 16, lineHeight: 1.5)]
         Body1,
 
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 16, LineHeight - 1.500, FontFeature - "tnum"
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 16, lineHeight: 1.5, fontFeatures: "tnum")]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 16, lineHeight: 1.5, fontFeatures: Typography.TabularNumbersFeature)]
         Body1TabularNumbers,
 
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 16, LineHeight - 1.500
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 16, lineHeight: 1.5)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 16, lineHeight: 1.5)]
         Body1SemiBold,
 
         #endregion Body1
@@ -67,7 +67,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 14, LineHeight - 1.571
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 14, lineHeight: 1.57)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 14, lineHeight: 1.57)]
         Subtitle2,
 
         #endregion Subtitle2
@@ -77,7 +77,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 16, LineHeight - 1.75
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 16, lineHeight: 1.75)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 16, lineHeight: 1.75)]
         Subtitle1,
 
         #endregion Subtitle1
@@ -87,7 +87,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 20, LineHeight - 1.6
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 20, lineHeight: 1.6)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 20, lineHeight: 1.6)]
         H6,
 
         #endregion H6
@@ -97,13 +97,13 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 24, LineHeight - 1.333
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 24, lineHeight: 1.33)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 24, lineHeight: 1.33)]
         H5,
 
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 24, LineHeight - 1.333
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 24, lineHeight: 1.33)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 24, lineHeight: 1.33)]
         H5Bold,
 
         #endregion H5
@@ -113,7 +113,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 34, LineHeight - 1.235
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 34, lineHeight: 1.24)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 34, lineHeight: 1.24)]
         H4,
 
         #endregion H4
@@ -123,7 +123,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 14, LineHeight - 1.430
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 14, lineHeight: 1.43)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 14, lineHeight: 1.43)]
         HelperText,
 
         #endregion HelperText | InputText Element | Tooltip
@@ -133,13 +133,13 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 12, LineHeight - 1.667
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 12, lineHeight: 1.67)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 12, lineHeight: 1.67)]
         Caption,
 
         /// <summary>
         /// FontFamily - "InterItalic", FontSize - 12, LineHeight - 1.667
         /// </summary>
-        [Typography(fontFamily: "InterItalic", fontSize: 12, lineHeight: 1.67)]
+        [Typography(fontFamily: Typography.FontItalic, fontSize: 12, lineHeight: 1.67)]
         CaptionItalic,
 
         #endregion Caption
@@ -149,19 +149,19 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 12, LineHeight - 1.333
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 12, lineHeight: 1.33)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 12, lineHeight: 1.33)]
         Overline,
 
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 12, LineHeight - 1.333
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 12, lineHeight: 1.33)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 12, lineHeight: 1.33)]
         OverlineSemiBold,
 
-        [Typography(fontFamily: "InterRegular", fontSize: 12, lineHeight: 1.33)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 12, lineHeight: 1.33)]
         TextRegular12,
 
-        [Typography(fontFamily: "InterSemiBold", fontSize: 12, lineHeight: 1.33)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 12, lineHeight: 1.33)]
         TextSemiBold12,
 
         #endregion Overline
@@ -171,7 +171,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 16, LineHeight - 1.188
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 16, lineHeight: 1.19)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 16, lineHeight: 1.19)]
         InputText,
 
         #endregion InputText Element
@@ -181,7 +181,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 14, LineHeight - 1.285657
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 14, lineHeight: 1.29)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 14, lineHeight: 1.29)]
         Tooltip,
 
         #endregion Tooltip
@@ -191,7 +191,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 15, LineHeight - 1.733
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 15, lineHeight: 1.73)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 15, lineHeight: 1.73)]
         ButtonLarge,
 
         #endregion ButtonLarge
@@ -201,7 +201,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 14, LineHeight - 1.714
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 14, lineHeight: 1.71)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 14, lineHeight: 1.71)]
         ButtonMedium,
 
         #endregion ButtonMedium
@@ -211,7 +211,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 13, LineHeight - 1.714
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 13, lineHeight: 1.71)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 13, lineHeight: 1.71)]
         ButtonSmall,
 
         #endregion ButtonSmall
@@ -221,7 +221,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterRegular", FontSize - 14, LineHeight - 1.286
         /// </summary>
-        [Typography(fontFamily: "InterRegular", fontSize: 14, lineHeight: 1.29)]
+        [Typography(fontFamily: Typography.FontRegular, fontSize: 14, lineHeight: 1.29)]
         ComponentsChip,
 
         #endregion ChipComponents
@@ -231,7 +231,7 @@ namespace EvneTro.Controls
         /// <summary>
         /// FontFamily - "InterSemiBold", FontSize - 11, LineHeight - 1.454545
         /// </summary>
-        [Typography(fontFamily: "InterSemiBold", fontSize: 11, lineHeight: 1.454545454545)]
+        [Typography(fontFamily: Typography.FontSemiBold, fontSize: 11, lineHeight: 1.454545454545)]
         IconBadge,
 
         #endregion IconBadgeComponents

@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using IxtaTra.Client.Interfaces;
+using EvneTro.Constants;
 using EvneTro.Data;
 using EvneTro.Data.DeferredInvocations;
 using EvneTro.Data.Journal;
@@ -164,7 +165,7 @@ public sealed partial class InitializationPageModel : ObservableObject,
     public async ValueTask OnAppearingAsync(LoginIntent intent)
     {
         // An empty string means no login has been recorded on this device yet.
-        var loginId = _localStorage.Get<string>("LoginId", string.Empty);
+        var loginId = _localStorage.Get<string>(LocalStorageKeys.LoginIdKey, string.Empty);
 
         var currentUser = _authenticationService.CurrentUser;
 
@@ -179,11 +180,11 @@ public sealed partial class InitializationPageModel : ObservableObject,
                 await TruncateTablesAsync();
                 // With the tables empty, the journal's download and sync ask for all of the new user's entries.
                 _localStorage.Remove("LastUpdatedTime");
-                _localStorage.Remove("JournalSyncDate");
+                _localStorage.Remove(LocalStorageKeys.JournalSyncDate);
             }
 
-            _localStorage.Set("LoginId", currentUser.Id);
-            _localStorage.SetEnumFlags("LoginState", LoginState.Authenticated);
+            _localStorage.Set(LocalStorageKeys.LoginIdKey, currentUser.Id);
+            _localStorage.SetEnumFlags(LocalStorageKeys.LoginStateKey, LoginState.Authenticated);
         }
 
         TryLoginAsync();
@@ -196,13 +197,13 @@ public sealed partial class InitializationPageModel : ObservableObject,
         if (HasTokens())
         {
             // With nothing stored this defaults to Authenticated, so every step runs.
-            var enumFlags = _localStorage.GetEnumFlags("LoginState", LoginState.Authenticated);
+            var loginState = _localStorage.GetEnumFlags(LocalStorageKeys.LoginStateKey, LoginState.Authenticated);
 
             _observabilityService.SetUser(_authenticationService.CurrentUser);
             _analyticsService.SetUser(_authenticationService.CurrentUser);
 
             // If any step fails, the logout path runs and navigates to the login page itself.
-            if (await EnsureLoginProcessCompleted(enumFlags))
+            if (await EnsureLoginProcessCompleted(loginState))
             {
                 try
                 {
@@ -277,7 +278,7 @@ public sealed partial class InitializationPageModel : ObservableObject,
 
             // Saved after every successful step, so a restart resumes at the first missing step. A
             // failed step returns before saving and is retried next time.
-            _localStorage.SetEnumFlags("LoginState", loginState);
+            _localStorage.SetEnumFlags(LocalStorageKeys.LoginStateKey, loginState);
         }
 
         return true;

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using IxtaTra.Client;
+using EvneTro.Constants;
 using EvneTro.Core.Models;
 using EvneTro.ViewModels;
 
@@ -16,14 +17,14 @@ public partial class CareEnvironmentService : ObservableObject, ICareEnvironment
         _observabilityService = observabilityService;
 
         var defaultEnvironment = GetDefaultEnvironment().ToString();
-        var retrievedEnvironment = localStorage.Get("Environment", defaultEnvironment);
+        var retrievedEnvironment = localStorage.Get(LocalStorageKeys.Environment, defaultEnvironment);
         _currentEnvironment = Enum.Parse<CareEnvironment>(retrievedEnvironment);
         OnCurrentEnvironmentChanged(CurrentEnvironment);
     }
 
     public void SetEnvironment(CareEnvironment environment)
     {
-        _localStorage.Set("Environment", environment.ToString());
+        _localStorage.Set(LocalStorageKeys.Environment, environment.ToString());
         CurrentEnvironment = environment;
     }
 

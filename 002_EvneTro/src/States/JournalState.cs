@@ -4,6 +4,7 @@ using System.Reactive.Subjects;
 using AutoMapper;
 using CommunityToolkit.Mvvm.ComponentModel;
 using IxtaTra.Client.Models.Journal;
+using EvneTro.Constants;
 using EvneTro.Data;
 using EvneTro.Data.Journal;
 using EvneTro.I18n;
@@ -161,7 +162,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
             var pendingInvocationIds =
                 _deferredProcedures.PendingInvocations.Select(i => i.InvocationId).ToArray();
 
-            var lastSyncDate = _localStorage.Get<DateTime?>("JournalSyncDate", null);
+            var lastSyncDate = _localStorage.Get<DateTime?>(LocalStorageKeys.JournalSyncDate, null);
             // The sync time is taken before the fetch, so changes the server records while the
             // request is running are fetched again next time.
             var syncAt = _timeProvider.GetUtcNow().DateTime;
@@ -169,7 +170,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
             // An empty result still advances the sync date.
             if (updatedJournals.Count == 0)
             {
-                _localStorage.Set("JournalSyncDate", syncAt);
+                _localStorage.Set(LocalStorageKeys.JournalSyncDate, syncAt);
                 return;
             }
 
@@ -213,7 +214,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
             await unitOfWork.SaveChangesAsync();
             // The sync date only moves forward after the local save succeeds. If anything throws,
             // the next sync asks again from the previous date.
-            _localStorage.Set("JournalSyncDate", syncAt);
+            _localStorage.Set(LocalStorageKeys.JournalSyncDate, syncAt);
 
             foreach (var journal in updatedJournals)
             {

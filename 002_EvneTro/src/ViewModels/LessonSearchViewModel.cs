@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using EvneTro.Constants;
 using EvneTro.Messages.Lesson;
 using EvneTro.Models.Lesson;
 using EvneTro.Services;
@@ -137,7 +138,7 @@ public sealed partial class LessonSearchViewModel : LessonsViewModelBase, ILesso
     {
         // Pages hold 15 items. For example, 40 results load as 15, 15 and 10, leaving the offset
         // at 15, 30 and then 40, after which CanLoadMore is false.
-        List<LessonViewModel> results = _rawLessons.Skip(_currentOffset).Take(15).ToList();
+        List<LessonViewModel> results = _rawLessons.Skip(_currentOffset).Take(LessonSearchConfig.PageSize).ToList();
 
         foreach (LessonViewModel lesson in results)
         {
