@@ -87,11 +87,11 @@ public sealed class ShellNavigationBar : Grid, IDisposable
             columnDefinitions.Add(new(GridLength.Star));
 
             var pageType = Nalu.Navigation.GetPageType(shellContent);
-            var pagelName = shellContent.Route;
+            var route = shellContent.Route;
             // Absolute navigation to a single segment, so tapping a tab replaces the stack rather
             // than pushing onto it.
-            var navigation = new AbsoluteNavigation { new NavigationSegment { SegmentName = pagelName, Type = pageType } };
-            var menuItemButton = new Grid { RowDefinitions = [new() { Height = GridLength.Auto }, new() { Height = GridLength.Auto }], BindingContext = shellContent, AutomationId = $"{pagelName}NavigationButton"};
+            var navigation = new AbsoluteNavigation { new NavigationSegment { SegmentName = route, Type = pageType } };
+            var menuItemButton = new Grid { RowDefinitions = [new() { Height = GridLength.Auto }, new() { Height = GridLength.Auto }], BindingContext = shellContent, AutomationId = $"{route}NavigationButton"};
             menuItemButton.GestureRecognizers.Add(new TapGestureRecognizer {Command = new AsyncRelayCommand(() => navigationService.GoToAsync(navigation))});
             var dotImage = new NotificationDotImage();
             // Typed binding reads the attached property directly from the ShellContent, avoiding a

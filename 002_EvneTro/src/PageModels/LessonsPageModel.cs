@@ -275,7 +275,7 @@ public sealed partial class LessonsPageModel :
         await LoadBrowseAreasAsync();
 
         [ExcludeFromCodeCoverage(Justification = "dispatch can't be tested reliably")]
-        async void din()
+        async void RefreshAssignedLessons()
         {
             await AssignedLessons.RefreshLessonsAsync();
             IsBrowseAreasRefreshing = false;
@@ -283,7 +283,7 @@ public sealed partial class LessonsPageModel :
 
         // The assigned-lessons refresh is queued on the dispatcher and not awaited, so this
         // command completes once browse areas reload.
-        _dispatcher.Dispatch(din);
+        _dispatcher.Dispatch(RefreshAssignedLessons);
     }
 
     [RelayCommand]

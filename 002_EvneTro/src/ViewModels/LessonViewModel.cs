@@ -73,10 +73,10 @@ public sealed partial class LessonViewModel
     /// it.
     /// </summary>
     [RelayCommand]
-    public Task OpenLessonAsync(ILessonOpener<LessonViewModel> viewModel) =>
-        viewModel.OpenLessonAsync(this);
+    public Task OpenLessonAsync(ILessonOpener<LessonViewModel> opener) =>
+        opener.OpenLessonAsync(this);
 
     [RelayCommand]
-    public Task OpenOrAssignLessonAsync(ILessonAssigner viewModel) =>
-        viewModel.OpenOrAssignLessonAsync(this);
+    public Task OpenOrAssignLessonAsync(ILessonAssigner assigner) =>
+        assigner.OpenOrAssignLessonAsync(this);
 }

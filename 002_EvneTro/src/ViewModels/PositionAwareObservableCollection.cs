@@ -108,20 +108,20 @@ public class PositionAwareObservableCollection<T> : SynchronizedObservableCollec
         {
             if (index == 0)
             {
-                if (this[0] is ICollectionPositionAware previousFirstItem)
+                if (this[0] is ICollectionPositionAware newFirstItem)
                 {
-                    var position = previousFirstItem.CollectionPosition;
+                    var position = newFirstItem.CollectionPosition;
                     position.IsFirst = true;
-                    previousFirstItem.CollectionPosition = position;
+                    newFirstItem.CollectionPosition = position;
                 }
             }
             if (index == count)
             {
-                if (this[count - 1] is ICollectionPositionAware previousLastItem)
+                if (this[count - 1] is ICollectionPositionAware newLastItem)
                 {
-                    var position = previousLastItem.CollectionPosition;
+                    var position = newLastItem.CollectionPosition;
                     position.IsLast = true;
-                    previousLastItem.CollectionPosition = position;
+                    newLastItem.CollectionPosition = position;
                 }
             }
         }

@@ -593,9 +593,7 @@ public sealed partial class JournalEntryPageModel : ObservableObject, ILeavingGu
             EntrySaveStatus = JournalEntrySaveStatus.LessonTemplate;
             _loadedEntry = JournalEntry.GetEmptyEntry();
             BuildEntry();
-            var _ = intent.LessonId;
-            var lessonTitle = intent.LessonTitle;
-            RootLessonTitle = lessonTitle;
+            RootLessonTitle = intent.LessonTitle;
             // The title is prefilled with the lesson title.
             Title = RootLessonTitle;
             DateAndSharedStatus = GetSharedText();
@@ -1017,7 +1015,7 @@ public sealed partial class JournalEntryPageModel : ObservableObject, ILeavingGu
         _title = GetTitle(true);
         // The id is generated on the client, so the entry keeps it across later updates.
         var journalId = ObjectId.GenerateNewId();
-        var je = new JournalEntry
+        var journalEntry = new JournalEntry
         {
             Id = journalId,
             OwnerId = ObjectId.Parse(_authService.CurrentUser!.Id),
@@ -1035,9 +1033,9 @@ public sealed partial class JournalEntryPageModel : ObservableObject, ILeavingGu
             EntryStatus = JournalEntryStatus.Complete
         };
 
-        await _journalState.SaveJournalAsync(je);
+        await _journalState.SaveJournalAsync(journalEntry);
         
-        _loadedEntry = je;
+        _loadedEntry = journalEntry;
         JournalId = _loadedEntry.Id;
         // From here on, saves go through UpdateJournalEntry.
         EntrySaveStatus = JournalEntrySaveStatus.Saved;

@@ -41,7 +41,7 @@ public sealed partial class VideoPlayer
     /// Clears the spinner only on the first transition to Playing while it is running, so later
     /// play/pause changes leave the controls alone.
     /// </summary>
-    private void OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    private void Player_OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
         if (e.PropertyName == MediaElement.CurrentStateProperty.PropertyName
             && Player.CurrentState == MediaElementState.Playing

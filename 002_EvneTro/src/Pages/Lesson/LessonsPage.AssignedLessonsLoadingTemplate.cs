@@ -8,7 +8,7 @@ namespace EvneTro.Pages.Lesson
 {
     public partial class LessonsPage : MainContentPage
     {
-        private sealed partial class LessonScopeState
+        private sealed partial class AssignedLessonsLoadingTemplate
         {
             /// <summary>
             /// Builds a new view tree on every call, so no view instance is shared between uses; a
