@@ -30,8 +30,7 @@ public static class BindableLayoutPerformanceWorkaround
 
     private static BindableLayoutControllerFixed GetBindableLayoutControllerFixed(BindableObject b)
     {
-        BindableLayoutControllerFixed? result = (BindableLayoutControllerFixed)b.GetValue(BindableLayoutControllerFixedProperty!)!;
-        return result;
+        return (BindableLayoutControllerFixed)b.GetValue(BindableLayoutControllerFixedProperty);
     }
 
     private static void OnControllerChanged(BindableObject b, BindableLayoutControllerFixed? oldC, BindableLayoutControllerFixed? newC)

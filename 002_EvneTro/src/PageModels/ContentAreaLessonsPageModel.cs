@@ -86,8 +86,7 @@ public sealed partial class ContentAreaLessonsPageModel : ObservableObject,
 
         Title = intent.AreaTitle;
 
-        var lessons = await _contentAreaService.GetContentAreaLessonsAsync(intent.AreaId, intent.AreaTitle);
-        Lessons = lessons;
+        Lessons = await _contentAreaService.GetContentAreaLessonsAsync(intent.AreaId, intent.AreaTitle);
 
         IsLoading = false;
     }

@@ -100,11 +100,9 @@ public sealed partial class AssignedLessonsViewModel : LessonsViewModelBase, IAs
 
         // Using a lazy call here breaks a circular dependency since the lesson service has the same dependency
         var lessonService = new Lazy<ILessonService>(_serviceProvider.GetService<ILessonService>);
-        List<LessonViewModel> rawLessons = await lessonService.Value.LoadAssignedLessonsAsync()
-            .ConfigureAwait(false);
-
         // The three projections below read _rawLessons, so it must be replaced before they run.
-        _rawLessons = rawLessons;
+        _rawLessons = await lessonService.Value.LoadAssignedLessonsAsync()
+            .ConfigureAwait(false);
 
         CompletedLessons.Replace(ProjectCompletedLessons());
         TodoLessons.Replace(ProjectTodoLessons());

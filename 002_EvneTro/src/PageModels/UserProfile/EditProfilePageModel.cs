@@ -100,11 +100,10 @@ public sealed partial class EditProfilePageModel : ObservableObject, ILeavingGua
         _sentry = sentry;
         _fileClient = fileClient;
 
-        // A null user gives a null name, and a non-null user that is not a UserInfo makes this
-        // cast throw.
-        _firstName = ((UserInfo)authenticationService.CurrentUser)?.FirstName;
+        // A null user gives a null name.
+        _firstName = authenticationService.CurrentUser?.FirstName;
 
-        _lastName = ((UserInfo)authenticationService.CurrentUser)?.LastName;
+        _lastName = authenticationService.CurrentUser?.LastName;
 
         _email = authenticationService.CurrentUser?.Email;
 

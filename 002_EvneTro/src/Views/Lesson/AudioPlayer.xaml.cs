@@ -174,11 +174,10 @@ public sealed partial class AudioPlayer
     private void PositionSlider_OnValueChanged(object? sender, ValueChangedEventArgs e)
     {
         double duration = Player.Duration.TotalMilliseconds;
-        double newValue = e.NewValue;
         PositionLabel.Text = TimeSpan.FromMilliseconds(e.NewValue).ToString(_timeFormat);
         // Duration is zero until media loads, and the ratio is then zero. The track line's X2
         // depends on this ratio times the slider width.
-        ProgressMultiplier = duration > 0 ? newValue / duration : 0;
+        ProgressMultiplier = duration > 0 ? e.NewValue / duration : 0;
     }
 
     private void PlayerStateButton_OnTapped(object? sender, TappedEventArgs e)

@@ -3,8 +3,6 @@ using EvneTro.Controls;
 using EvneTro.PageModels;
 using EvneTro.ViewModels;
 using DevExpress.Maui.Core;
-using Color = Microsoft.Maui.Graphics.Color;
-using I18n = EvneTro.I18n.Texts;
 
 namespace EvneTro.Pages.Lesson.Templates;
 
