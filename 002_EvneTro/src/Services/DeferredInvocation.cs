@@ -1,45 +1,17 @@
+using MongoDB.Bson;
+
 namespace EvneTro.Services;
 
 /// <summary>
-/// Wraps a stored procedure payload with its scheduling data. Its factory methods are the only way
-/// handlers build results.
+/// An invocation stored in the database for deferred invocation
 /// </summary>
-public sealed class DeferredInvocation<TInvocation> : IDeferredInvocation
-    where TInvocation : class
+/// <param name="Method">The name of the method</param>
+/// <param name="CreatedAt">The time that the invocation was created</param>
+/// <param name="BsonDocument">The serialized invocation in BSON</param>
+public record DeferredInvocation(string? Tag, string? Method, DateTimeOffset CreatedAt, string BsonDocument)
 {
-    /// <inheritdoc />
-    object IDeferredInvocation.Invocation => Invocation;
-
     /// <summary>
-    /// The unique identifier of the invocation procedure.
+    /// Database ID
     /// </summary>
-    public required string InvocationId { get; init; }
-    /// <summary>
-    /// The time this procedure is scheduled for execution.
-    /// </summary>
-    public required DateTimeOffset ScheduledAt { get; set; }
-    /// <summary>
-    /// The time this procedure was created.
-    /// </summary>
-    public required DateTimeOffset CreatedAt { get; set; }
-    /// <summary>
-    /// The actual procedure payload that needs to be processed.
-    /// </summary>
-    public required TInvocation Invocation { get; init; }
-    /// <summary>
-    /// The amount of times this procedure already failed.
-    /// </summary>
-    /// <remarks>
-    /// This count is incremented by the intercom and cannot be changed.
-    /// </remarks>
-    public required int RetryCount { get; init; }
-    
-    /// <inheritdoc />
-    public IDeferredInvocationResult Success() => new DeferredInvocationResult<TInvocation>(true, this);
-
-    /// <inheritdoc />
-    public IDeferredInvocationResult Yield() => new DeferredInvocationResult<TInvocation>(false, this, false);
-
-    /// <inheritdoc />
-    public IFluentDeferredInvocationResult<TInvocation> Failure() => new DeferredInvocationResult<TInvocation>(false, this);
+    public long Id { init; get; }
 }
