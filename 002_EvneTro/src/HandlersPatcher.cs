@@ -25,7 +25,7 @@ public static class HandlersPatcher
         PatchLabelHandler();
         PatchHideSoftInputOnTapped();
         PatchShellRenderer(handlers);
-        PatchBorderlessEntryHandler(handlers);
+        PatchPasscodeEntryHandler(handlers);
         PatchEditorHandler();
         PatchComboBoxEditHandler(handlers);
     }
@@ -65,7 +65,7 @@ public static class HandlersPatcher
             PatchedLabelMappings.MapFontFeature);
     }
 
-    private static void PatchBorderlessEntryHandler(IMauiHandlersCollection handlers)
+    private static void PatchPasscodeEntryHandler(IMauiHandlersCollection handlers)
     {
         // PasscodeEntry is handled by its own handler rather than the stock entry handler.
         handlers.AddHandler<PasscodeEntry, PasscodeEntryHandler>();

@@ -85,7 +85,7 @@ public static class Texts
     public static string NotificationsChannelDescription => "Notifications about your lessons and journal";
     public static string NotificationsChannelName => "Notifications";
     public static string Ok => "OK";
-    public static string OnboradingEmailInstructions => "Enter your email address, and we will send you a passcode to verify it.";
+    public static string OnboardingEmailInstructions => "Enter your email address, and we will send you a passcode to verify it.";
     public static string PhoneNumberNotValid => "The phone number is not valid.";
     public static string PhotosAccessPermissionDescription => "Allow photo access to add photos and videos to your journal.";
     public static string PhotosAccessRequired => "Photos access required";

@@ -1,3 +1,4 @@
+using EvneTro.Constants;
 using EvneTro.Services;
 using MongoDB.Bson;
 using Sentry;
@@ -10,13 +11,13 @@ namespace EvneTro.Services;
 /// </summary>
 public class AbandonedInvocationProcedures : IDeferredProcedure<AbandonedInvocation>
 {
-    private readonly IHub _logging;
+    private readonly IHub _sentryHub;
     private readonly IxtaTra.Client.Clients.IDeferredProceduresClient _deferredProceduresClient;
 
-    public AbandonedInvocationProcedures(IHub sentry,
+    public AbandonedInvocationProcedures(IHub sentryHub,
         IxtaTra.Client.Clients.IDeferredProceduresClient deferredProceduresClient)
     {
-        _logging = sentry;
+        _sentryHub = sentryHub;
         _deferredProceduresClient = deferredProceduresClient;
     }
     
@@ -31,9 +32,9 @@ public class AbandonedInvocationProcedures : IDeferredProcedure<AbandonedInvocat
             // The same id goes into the Sentry message and into the dump, so the two records can
             // be matched up.
             var errorId = ObjectId.GenerateNewId();
-            _logging.CaptureMessage($"{ProcedureName} error with ID {errorId}", scope =>
+            _sentryHub.CaptureMessage($"{ProcedureName} error with ID {errorId}", scope =>
             {
-                scope.TransactionName = "Deferred Procedure";
+                scope.TransactionName = SentryConfig.DeferredProcedureTransactionName;
             }, SentryLevel.Error);
 
             await _deferredProceduresClient.DumpErrorAsync(errorId, new { Invocation, StackTrace, Error });
@@ -45,7 +46,7 @@ public class AbandonedInvocationProcedures : IDeferredProcedure<AbandonedInvocat
             // Any failure, including from the Sentry call, is rescheduled with a 5 second base
             // delay that doubles on each retry: 5s, 10s, 20s and so on. No retry limit is set
             // here.
-            return invocation.Failure().WithException(e).RetryBackoff(TimeSpan.FromSeconds(5));
+            return invocation.Failure().WithException(e).RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds));
         }
     }
 }

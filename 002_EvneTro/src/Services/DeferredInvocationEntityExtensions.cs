@@ -62,12 +62,12 @@ public static class DeferredInvocationEntityExtensions
             .Select((d, i) => (d, i))
             .ToDictionary(x => x.d, x => x.i);
 
-        var workflowCounts = new Dictionary<DeferredInvocationEntity, int>();
+        var componentByInvocation = new Dictionary<DeferredInvocationEntity, int>();
         // Fills the map with a component number per vertex; invocations sharing a number form one
         // workflow.
-        graph.WeaklyConnectedComponents(workflowCounts);
+        graph.WeaklyConnectedComponents(componentByInvocation);
 
-        return workflowCounts
+        return componentByInvocation
             .GroupBy(iw => iw.Value, iw => iw.Key)
             .Select(g => g
                 .OrderBy(d => sortOrder[d])

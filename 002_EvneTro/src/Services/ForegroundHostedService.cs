@@ -103,9 +103,9 @@ public sealed class ForegroundHostedServiceRunner : IRecipient<ApplicationStateC
         AddSentryBreadcrumb($"Stopped Foreground Hosted Services");
     }
 
-    private void AddSentryBreadcrumb(string mess)
+    private void AddSentryBreadcrumb(string message)
     {
-        _sentryHub.AddBreadcrumb(mess, "ForegroundHostedService", "debug");
+        _sentryHub.AddBreadcrumb(message, "ForegroundHostedService", "debug");
     }
 
     private Task ForEachServiceAsync(Func<IForegroundHostedService, Task> action)

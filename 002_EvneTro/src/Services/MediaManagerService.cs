@@ -39,7 +39,7 @@ public class MediaManagerService(
     /// exactly 500 and still passes.
     /// </summary>
     private const int _fileSizeLimitInMb = 500; //500 MB
-    private const string _errorToastInfoStyle = "\uE131";
+    private const string _errorToastIcon = "\uE131";
     private const Models.MediaTypeFilter _allMediaTypes = Models.MediaTypeFilter.Image | Models.MediaTypeFilter.Video;
     private readonly ConcurrentDictionary<MongoDB.Bson.ObjectId, ViewModels.MediaViewModel> _storedMediaViewModels = new();
 
@@ -68,7 +68,7 @@ public class MediaManagerService(
             // One toast for the whole batch, however many files were dropped.
             if (mediaExceededLimitFound)
             {
-                _toastService.Show(Texts.FileExceededLimit, icon: _errorToastInfoStyle);
+                _toastService.Show(Texts.FileExceededLimit, icon: _errorToastIcon);
             }
 
             return mediaCollection;
@@ -76,7 +76,7 @@ public class MediaManagerService(
         catch (Exception ex)
         {
             _sentryHub.CaptureException(ex);
-            _toastService.Show(Texts.GenericErrorMessage, icon: _errorToastInfoStyle);
+            _toastService.Show(Texts.GenericErrorMessage, icon: _errorToastIcon);
             return [];
         }
     }
@@ -93,7 +93,7 @@ public class MediaManagerService(
                 // null is returned.
                 if (GetFileSize(capturedMedia.AssetIdentifier) > _fileSizeLimitInMb)
                 {
-                    _toastService.Show(Texts.FileExceededLimit, icon: _errorToastInfoStyle);
+                    _toastService.Show(Texts.FileExceededLimit, icon: _errorToastIcon);
                     return null;
                 }
                 return capturedMedia;
@@ -103,7 +103,7 @@ public class MediaManagerService(
         catch (Exception ex)
         {
             _sentryHub.CaptureException(ex);
-            _toastService.Show(Texts.GenericErrorMessage, icon: _errorToastInfoStyle);
+            _toastService.Show(Texts.GenericErrorMessage, icon: _errorToastIcon);
             return null;
         }
     }
@@ -179,15 +179,15 @@ public class MediaManagerService(
         var uri = Uri.Parse(contentUri);
         try
         {
-            using var assetFileDesc = ((Context)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity)?.ContentResolver?.OpenAssetFileDescriptor(uri, "r");
+            using var assetFileDesc = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.ContentResolver?.OpenAssetFileDescriptor(uri, "r");
             if (assetFileDesc is null)
             {
                 throw new MediaFileNotFoundException("File not found");
             }
 
-            var file = assetFileDesc.Length;
+            var lengthInBytes = assetFileDesc.Length;
             // Bytes to megabytes, e.g. 262,144,000 bytes gives 250.
-            return file / (1024d * 1024);
+            return lengthInBytes / (1024d * 1024);
         }
         catch (Exception)
         {

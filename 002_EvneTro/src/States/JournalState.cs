@@ -26,7 +26,7 @@ namespace EvneTro.States;
 /// </summary>
 public class JournalState : ObservableObject, IJournalState, IDisposable
 {
-    private readonly IUnitOfWorkFactory<CareDbContext> _dbContextFactory;
+    private readonly IUnitOfWorkFactory<CareDbContext> _unitOfWorkFactory;
     private readonly IMapper _mapper;
     private readonly TimeProvider _timeProvider;
     private readonly IHub _sentryHub;
@@ -47,7 +47,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
     private readonly SynchronizedObservableCollection<JournalEntry> _journals = [];
 
     public JournalState(
-        IUnitOfWorkFactory<CareDbContext> dbContextFactory,
+        IUnitOfWorkFactory<CareDbContext> unitOfWorkFactory,
         IMapper mapper,
         TimeProvider timeProvider,
         IHub sentryHub,
@@ -58,7 +58,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
         IAuthenticationState authState,
         IServiceProvider serviceProvider)
     {
-        _dbContextFactory = dbContextFactory;
+        _unitOfWorkFactory = unitOfWorkFactory;
         _mapper = mapper;
         _timeProvider = timeProvider;
         _sentryHub = sentryHub;
@@ -102,7 +102,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
 
     public async Task InitializeAsync(ObjectId userId)
     {
-        using var unitOfWork = _dbContextFactory.Create();
+        using var unitOfWork = _unitOfWorkFactory.Create();
 
         var entities = await unitOfWork.ReadAsync(db => db.Query<JournalEntryEntity>());
 
@@ -111,7 +111,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
         {
             _sentryHub.ConfigureScope(scope =>
             {
-                scope.TransactionName = "Security Issue";
+                scope.TransactionName = SentryConfig.SecurityIssueTransactionName;
                 var unauthorizedEntities = entities.Where(entity => entity.OwnerId != userId).ToList();
                 scope.Contexts["Journal-Info"] = new
                 {
@@ -174,7 +174,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
                 return;
             }
 
-            using var unitOfWork = _dbContextFactory.Create();
+            using var unitOfWork = _unitOfWorkFactory.Create();
 
             var updatedJournalIds = updatedJournals.Select(j => j.Id).ToHashSet();
             // Only the id and the two timestamps are read for the returned ids, which is enough to
@@ -293,7 +293,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
                 return;
             }
 
-            using var unitOfWork = _dbContextFactory.Create();
+            using var unitOfWork = _unitOfWorkFactory.Create();
             // This is a stub holding only the key and VisitedAt. Only VisitedAt is marked
             // modified, so the UPDATE writes that single column and the default fields are never
             // saved. If the row does not exist, EF Core's SaveChanges throws a concurrency
@@ -470,7 +470,7 @@ public class JournalState : ObservableObject, IJournalState, IDisposable
             // Whether the entry is already in memory decides between Add and Update. Replacing the
             // item also pushes a new list to every derived collection.
             var index = _journals.FindIndex(j => j.Id == journal.Id);
-            using var unitOfWork = _dbContextFactory.Create();
+            using var unitOfWork = _unitOfWorkFactory.Create();
             var entity = _mapper.Map<JournalEntryEntity>(journal);
             if (index >= 0)
             {

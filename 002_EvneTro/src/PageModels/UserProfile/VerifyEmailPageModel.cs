@@ -222,7 +222,7 @@ public partial class VerifyEmailPageModel : ObservableObject, IEnteringAware<Ver
         {
             case VerifyEmailFlow.Onboarding:
                 PageTitle = Texts.GettingStarted;
-                Instructions = Texts.OnboradingEmailInstructions;
+                Instructions = Texts.OnboardingEmailInstructions;
                 ShowAlreadyHaveAccountLogin = false;
                 break;
             case VerifyEmailFlow.FirstTimeUser:
