@@ -48,8 +48,8 @@ namespace EvneTro
 
             // If push notification access has been previously granted, register the device
             // for remote notifications.
-            bool hasPreviouslyGrantedPermission = Preferences.Default.ContainsKey("PushNotificationPermission") &&
-                                                  Preferences.Get("PushNotificationPermission", defaultValue: false);
+            bool hasPreviouslyGrantedPermission = Preferences.Default.ContainsKey(PushNotificationsConfig.PushNotificationPermissionKey) &&
+                                                  Preferences.Get(PushNotificationsConfig.PushNotificationPermissionKey, defaultValue: false);
             if (hasPreviouslyGrantedPermission)
             {
                 RegisterForRemoteNotifications();
@@ -64,7 +64,7 @@ namespace EvneTro
         {
             // Creating a channel with an existing id is allowed on every launch; the importance
             // cannot be raised later once the channel exists under this id.
-            using (var channel = new NotificationChannel("carecompanion_notifications",
+            using (var channel = new NotificationChannel(PushNotificationsConfig.ChannelId,
                 PushNotificationsConfig.ChannelName, NotificationImportance.High))
             {
                 channel.Description = PushNotificationsConfig.ChannelDescription;
@@ -81,9 +81,9 @@ namespace EvneTro
             // If push notification access has been previously denied and is now enabled,
             // this means that the app was resumed from the system Settings activity,
             // after granting permission to push notifications.
-            bool hasPreviouslyDeniedPermission = Preferences.Default.ContainsKey("PushNotificationPermission") &&
+            bool hasPreviouslyDeniedPermission = Preferences.Default.ContainsKey(PushNotificationsConfig.PushNotificationPermissionKey) &&
                                                  Platform.CurrentActivity != null &&
-                                                 !Preferences.Get("PushNotificationPermission", defaultValue: false);
+                                                 !Preferences.Get(PushNotificationsConfig.PushNotificationPermissionKey, defaultValue: false);
             // Registration runs only on the transition from a stored denial to enabled; a missing
             // key means no choice was ever recorded, so nothing is registered here.
             if (hasPreviouslyDeniedPermission && notificationsAreEnabled)
@@ -92,7 +92,7 @@ namespace EvneTro
             }
 
             // Update preference
-            Preferences.Set("PushNotificationPermission", notificationsAreEnabled);
+            Preferences.Set(PushNotificationsConfig.PushNotificationPermissionKey, notificationsAreEnabled);
 
             base.OnResume();
         }
@@ -120,15 +120,15 @@ namespace EvneTro
             // The base hands every result on to the permission requests that wait for it.
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            // 1001 must match the request code used wherever the notification permission is
+            // The request code must match the one used wherever the notification permission is
             // requested.
-            if (requestCode == 1001)
+            if (requestCode == PushNotificationsConfig.NotificationRequestCode)
             {
                 // The pattern matches only a single granted result; an empty or cancelled result
                 // counts as denied.
                 if (grantResults is [Permission.Granted])
                 {
-                    Preferences.Set("PushNotificationPermission", true);
+                    Preferences.Set(PushNotificationsConfig.PushNotificationPermissionKey, true);
                     RegisterForRemoteNotifications();
 
                     // A delay is needed to make sure the MainActivity is focused at this point
@@ -143,7 +143,7 @@ namespace EvneTro
                 }
                 else
                 {
-                    Preferences.Set("PushNotificationPermission", false);
+                    Preferences.Set(PushNotificationsConfig.PushNotificationPermissionKey, false);
                 }
             }
         }
@@ -292,7 +292,6 @@ namespace EvneTro
                 };
                 fcmCloudService.NotificationReceived += (_, args) =>
                 {
-                    var notification = args?.Notification;
                 };
                 fcmCloudService.NotificationTapped += (_, args) =>
                 {
@@ -358,7 +357,7 @@ namespace EvneTro
         {
             // From API 33 notifications need the POST_NOTIFICATIONS runtime permission; older
             // versions only have the app-level notification toggle.
-            if ((int)Build.VERSION.SdkInt >= 33 /* Android 13 (TIRAMISU) */ && Platform.CurrentActivity != null)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu && Platform.CurrentActivity != null)
             {
                 return ContextCompat.CheckSelfPermission(Platform.CurrentActivity, Android.Manifest.Permission.PostNotifications) == Permission.Granted;
             }

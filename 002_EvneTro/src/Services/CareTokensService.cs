@@ -3,6 +3,7 @@ using IxtaTra.Client;
 using IxtaTra.Client.Interfaces;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
+using EvneTro.Constants;
 
 namespace EvneTro.Services;
 
@@ -27,16 +28,16 @@ public class CareTokensService : ITokensService
     /// </summary>
     public async Task InitializeAsync()
     {
-        var authToken = await _secureStorage.GetAsync("AuthToken");
+        var authToken = await _secureStorage.GetAsync(SecureStorageKeys.AuthToken);
         if (authToken is not null)
         {
-            _cache.TryAdd("AuthToken", authToken);
+            _cache.TryAdd(SecureStorageKeys.AuthToken, authToken);
         }
 
-        var refreshToken = await _secureStorage.GetAsync("RefreshToken");
+        var refreshToken = await _secureStorage.GetAsync(SecureStorageKeys.RefreshToken);
         if (refreshToken is not null)
         {
-            _cache.TryAdd("RefreshToken", refreshToken);
+            _cache.TryAdd(SecureStorageKeys.RefreshToken, refreshToken);
         }
     }
 
@@ -46,19 +47,19 @@ public class CareTokensService : ITokensService
     /// </summary>
     public Task SetTokensAsync(string? authToken, string? refreshToken)
     {
-        _cache.AddOrUpdate("AuthToken", authToken, (_, _) => authToken);
-        _cache.AddOrUpdate("RefreshToken", refreshToken, (_, _) => refreshToken);
+        _cache.AddOrUpdate(SecureStorageKeys.AuthToken, authToken, (_, _) => authToken);
+        _cache.AddOrUpdate(SecureStorageKeys.RefreshToken, refreshToken, (_, _) => refreshToken);
 
         return Task.WhenAll(
-            StoreAsync("AuthToken", authToken),
-            StoreAsync("RefreshToken", refreshToken)
+            StoreAsync(SecureStorageKeys.AuthToken, authToken),
+            StoreAsync(SecureStorageKeys.RefreshToken, refreshToken)
         );
     }
 
     public Task SetAuthTokenAsync(string? authToken)
     {
-        _cache.AddOrUpdate("AuthToken", authToken, (_, _) => authToken);
-        return StoreAsync("AuthToken", authToken);
+        _cache.AddOrUpdate(SecureStorageKeys.AuthToken, authToken, (_, _) => authToken);
+        return StoreAsync(SecureStorageKeys.AuthToken, authToken);
     }
 
     /// <summary>
@@ -69,13 +70,13 @@ public class CareTokensService : ITokensService
 
     public string? GetAuthToken()
     {
-        _cache.TryGetValue("AuthToken", out var authToken);
+        _cache.TryGetValue(SecureStorageKeys.AuthToken, out var authToken);
         return authToken;
     }
 
     public string? GetRefreshToken()
     {
-        _cache.TryGetValue("RefreshToken", out var refreshToken);
+        _cache.TryGetValue(SecureStorageKeys.RefreshToken, out var refreshToken);
         return refreshToken;
     }
 
@@ -85,8 +86,8 @@ public class CareTokensService : ITokensService
     public void ClearTokens()
     {
         _cache.Clear();
-        _secureStorage.Remove("AuthToken");
-        _secureStorage.Remove("RefreshToken");
+        _secureStorage.Remove(SecureStorageKeys.AuthToken);
+        _secureStorage.Remove(SecureStorageKeys.RefreshToken);
     }
 }
 

@@ -1,6 +1,7 @@
 using System.Net;
 using IxtaTra.Client.Clients;
 using IxtaTra.Client.Exceptions;
+using EvneTro.Constants;
 
 namespace EvneTro.Services;
 
@@ -40,8 +41,8 @@ public sealed class DeviceRegistrationDeferredProcedures
             return invocation
                 .Failure()
                 .WithException(ex)
-                .RetryBackoff(TimeSpan.FromSeconds(5), 2)
-                .WithMaxRetries(50, invocation);
+                .RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds), 2)
+                .WithMaxRetries(DeferredProceduresGlobalConfig.MaxRetries, invocation);
         }
     }
 }

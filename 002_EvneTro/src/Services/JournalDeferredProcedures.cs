@@ -1,4 +1,5 @@
 using IxtaTra.Client.Clients;
+using EvneTro.Constants;
 using EvneTro.States;
 using System.Net;
 
@@ -41,7 +42,7 @@ public sealed class JournalDeferredProcedures(IJournalClient client, IJournalSta
         {
             // Any other failure is retried with a delay starting at 5 seconds and doubling each
             // time (5, 10, 20, 40 s ...), up to 50 retries for this invocation.
-            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(5), 2.0).WithMaxRetries(50, invocation);
+            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds), 2.0).WithMaxRetries(DeferredProceduresGlobalConfig.MaxRetries, invocation);
         }
         finally
         {
@@ -67,7 +68,7 @@ public sealed class JournalDeferredProcedures(IJournalClient client, IJournalSta
         }
         catch (Exception ex)
         {
-            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(5), 2.0).WithMaxRetries(50, invocation);
+            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds), 2.0).WithMaxRetries(DeferredProceduresGlobalConfig.MaxRetries, invocation);
         }
         finally
         {
@@ -93,7 +94,7 @@ public sealed class JournalDeferredProcedures(IJournalClient client, IJournalSta
         }
         catch (Exception ex)
         {
-            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(5), 2.0).WithMaxRetries(50, invocation);
+            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds), 2.0).WithMaxRetries(DeferredProceduresGlobalConfig.MaxRetries, invocation);
         }
         finally
         {

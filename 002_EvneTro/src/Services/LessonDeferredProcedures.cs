@@ -1,5 +1,6 @@
 using IxtaTra.Client.Clients;
 using System.Net;
+using EvneTro.Constants;
 
 namespace EvneTro.Services;
 
@@ -30,7 +31,7 @@ public sealed class LessonDeferredProcedures(ILessonActivityClient client) : IDe
         catch (Exception ex)
         {
             // Backoff starts at 5 seconds, doubles each attempt, and stops after 50 retries.
-            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(5), 2.0).WithMaxRetries(50, invocation);
+            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds), 2.0).WithMaxRetries(DeferredProceduresGlobalConfig.MaxRetries, invocation);
         }
     }
 }

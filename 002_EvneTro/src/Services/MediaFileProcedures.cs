@@ -2,6 +2,7 @@ using System.Net.Http.Headers;
 using AutoMapper;
 using IxtaTra.Client.Clients;
 using IxtaTra.Client.Requests.FIle;
+using EvneTro.Constants;
 using EvneTro.Core.Utilities;
 using EvneTro.Data;
 using EvneTro.Data.Files;
@@ -54,7 +55,7 @@ public class MediaFileProcedures : IDeferredProcedure<UploadFileInvocation>
         {
             return invocation.Failure()
                 .WithException(new FileNotFoundException("Could not find the file record."))
-                .RetryBackoff(TimeSpan.FromSeconds(5), 2.0)
+                .RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds), 2.0)
                 .WithMaxRetries(3);
         }
 

@@ -1,6 +1,7 @@
 using System.Net;
 using IxtaTra.Client.Clients;
 using IxtaTra.Client.Exceptions;
+using EvneTro.Constants;
 
 namespace EvneTro.Services;
 
@@ -30,7 +31,7 @@ public sealed class NotificationsDeferredProcedures(INotificationClient client) 
         }
         catch (Exception ex)
         {
-            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(5), 2.0).WithMaxRetries(50, invocation);
+            return invocation.Failure().WithException(ex).RetryBackoff(TimeSpan.FromSeconds(DeferredProceduresGlobalConfig.RetryBackoffSeconds), 2.0).WithMaxRetries(DeferredProceduresGlobalConfig.MaxRetries, invocation);
         }
     }
 }

@@ -4,6 +4,7 @@ using Android.Content.PM;
 using Android.OS;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
+using EvneTro.Constants;
 using EvneTro.I18n;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -47,10 +48,10 @@ namespace EvneTro.Services
                     // The client registers again only when the stored flag exists and is false,
                     // which means the permission was denied earlier and has since been granted. On
                     // a first grant the key is missing, so this call is skipped here.
-                    if (_preferences.ContainsKey("PushNotificationPermission") && !_preferences.Get("PushNotificationPermission", false))
+                    if (_preferences.ContainsKey(PushNotificationsConfig.PushNotificationPermissionKey) && !_preferences.Get(PushNotificationsConfig.PushNotificationPermissionKey, false))
                         _notificationService.RegisterForRemoteNotifications();
                     
-                    Preferences.Set("PushNotificationPermission", true);
+                    Preferences.Set(PushNotificationsConfig.PushNotificationPermissionKey, true);
 
                     return Task.FromResult(true);
                 }
@@ -59,9 +60,9 @@ namespace EvneTro.Services
                 // refused once. In that case the result is recorded as false and no new prompt is
                 // shown.
                 if (ActivityCompat.ShouldShowRequestPermissionRationale(Platform.CurrentActivity,
-                        Manifest.Permission.PostNotifications) && Preferences.ContainsKey("PushNotificationPermission"))
+                        Manifest.Permission.PostNotifications) && Preferences.ContainsKey(PushNotificationsConfig.PushNotificationPermissionKey))
                 {
-                    Preferences.Set("PushNotificationPermission", false);
+                    Preferences.Set(PushNotificationsConfig.PushNotificationPermissionKey, false);
                     return Task.FromResult(false);
                 }
                 
@@ -71,12 +72,12 @@ namespace EvneTro.Services
                     ActivityCompat.RequestPermissions(Platform.CurrentActivity, new string[]
                     {
                         Manifest.Permission.PostNotifications
-                    }, 1001);
+                    }, PushNotificationsConfig.NotificationRequestCode);
 
                 return Task.FromResult(false);
             }
 
-            Preferences.Set("PushNotificationPermission", true);
+            Preferences.Set(PushNotificationsConfig.PushNotificationPermissionKey, true);
             _notificationService.RegisterForRemoteNotifications();
             return Task.FromResult(true);
         }

@@ -34,7 +34,7 @@ public static class CrMobileMauiBuilderExtensions
     {
         builder.UseSentry(options =>
         {
-            options.Dsn = "https://examplePublicKey@o0.ingest.sentry.io/0";
+            options.Dsn = SentryConfig.Dsn;
             // Global mode keeps one scope for the whole process, which fits a single-user app
             // better than per-request scopes.
             options.IsGlobalModeEnabled = true;
@@ -52,7 +52,7 @@ public static class CrMobileMauiBuilderExtensions
                 // renaming the transaction again.
                 if (sentryEvent.Logger == "MediaManager")
                 {
-                    sentryEvent.TransactionName = "MAUI Media Element";
+                    sentryEvent.TransactionName = SentryConfig.MediaElementTransactionName;
                 }
 
                 // Events whose status code or error type appears in the SentryConfig ignore lists
@@ -66,10 +66,10 @@ public static class CrMobileMauiBuilderExtensions
                         return null;
                     } else
                     {
-                        sentryEvent.TransactionName = "Care API Client";
+                        sentryEvent.TransactionName = SentryConfig.ApiErrorTransactionName;
                         // Only the listed fields are attached. ErrorType is turned into a string
                         // so it appears by name in the event context.
-                        sentryEvent.Contexts["API-Error"] = new
+                        sentryEvent.Contexts[SentryConfig.ApiErrorContextName] = new
                         {
                             apiEx.StatusCode,
                             apiEx.ServerMessage,
@@ -81,7 +81,7 @@ public static class CrMobileMauiBuilderExtensions
                 }
                 else if (ex is EncodingException encodingEx)
                 {
-                    sentryEvent.TransactionName = "Care Encoding Service";
+                    sentryEvent.TransactionName = SentryConfig.EncodingServiceTransactionName;
                     // The event message is replaced with the exception's own message so the event
                     // title shows it.
                     sentryEvent.Message = encodingEx.Message;
@@ -90,7 +90,7 @@ public static class CrMobileMauiBuilderExtensions
                 {
                     // This shares the encoding service's transaction name, so device registration
                     // failures are grouped with encoding failures.
-                    sentryEvent.TransactionName = "Care Encoding Service";
+                    sentryEvent.TransactionName = SentryConfig.EncodingServiceTransactionName;
                     sentryEvent.Message = deviceEx.Message;
                 }
 
