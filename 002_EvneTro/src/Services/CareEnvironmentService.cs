@@ -35,7 +35,7 @@ public partial class CareEnvironmentService : ObservableObject, ICareEnvironment
 
     private static CareEnvironment GetDefaultEnvironment()
     {
-        // CARE_API_URL names the Local server (the care API stand-in on this machine), so it is the default when set.
+        // CARE_API_URL names the Local server, so it is the default when set.
         if (Environment.GetEnvironmentVariable("CARE_API_URL") is not null)
         {
             return CareEnvironment.Local;

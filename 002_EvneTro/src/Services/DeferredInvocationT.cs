@@ -30,7 +30,7 @@ public sealed class DeferredInvocation<TInvocation> : IDeferredInvocation
     /// The amount of times this procedure already failed.
     /// </summary>
     /// <remarks>
-    /// This count is incremented by the intercom and cannot be changed.
+    /// This count is incremented by DeferredProcedures and cannot be changed.
     /// </remarks>
     public required int RetryCount { get; init; }
     

@@ -80,7 +80,7 @@ public sealed class EncodingService : IEncodingService
 
         // Needs a current activity; without one, the missing resolver ends the call with an
         // encoding exception.
-        var contentResolver = ((Context)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity)?.ContentResolver;
+        var contentResolver = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.ContentResolver;
         if (contentResolver is null)
         {
             throw new EncodingException("Failed to get content resolver");

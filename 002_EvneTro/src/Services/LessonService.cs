@@ -153,8 +153,7 @@ public sealed class LessonService : ILessonService
     {
         try
         {
-            var progressInfo = await _client.UpdateLessonProgressAsync(lessonId, currentStepId, cancellationToken).ConfigureAwait(false);
-            return progressInfo;
+            return await _client.UpdateLessonProgressAsync(lessonId, currentStepId, cancellationToken).ConfigureAwait(false);
         }
         catch (Exception exception)
         {

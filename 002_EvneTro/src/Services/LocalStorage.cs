@@ -175,8 +175,7 @@ public class LocalStorage : ILocalStorage
             Password = password,
         }.ToString();
 
-        var connection = new SqliteConnection(connectionString);
-        return connection;
+        return new SqliteConnection(connectionString);
     }
 
     private static bool TryGetDatabasePassword(
