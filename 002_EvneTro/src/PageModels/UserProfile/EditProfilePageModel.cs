@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using IxtaTra.Client;
 using IxtaTra.Client.Clients;
 using IxtaTra.Client.Exceptions;
-using IxtaTra.Client.Models.User;
 using IxtaTra.Client.Requests.UserProfile;
 using IxtaTra.Client.Responses.File;
 using EvneTro.Extensions;
